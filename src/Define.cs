@@ -7,7 +7,8 @@ public enum GameMode
     ZHENGDIAN,
     TIAOZHAN,
     Net,
-    Test
+    Test,
+    Free
 }
 public enum RequestType
 {

@@ -136,7 +136,11 @@ public class SudokuCore {
 		}
 		//完成部分
 		else
+		{
+			// The unsolvable clues are cleared before the retry, or they pile up until no digit fits.
+			sudokuData = new int[9, 9];
 			genSuduku();
+		}
 	}
 
 	/**

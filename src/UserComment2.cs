@@ -1,0 +1,13 @@
+/// <summary>
+/// A feedback comment ("commentpage").
+/// </summary>
+public class UserComment2
+{
+    public string name;
+    public string time;
+    public string commentext;
+
+    public UserComment2()
+    {
+    }
+}

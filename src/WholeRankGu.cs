@@ -1,0 +1,11 @@
+/// <summary>
+/// One count of a WholeRank row.
+/// </summary>
+public class WholeRankGu
+{
+    public int num;
+
+    public WholeRankGu()
+    {
+    }
+}

@@ -1,0 +1,245 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+// Tests that drive the engine in this process share its global state, so they run one at a time.
+[CollectionDefinition("engine", DisableParallelization = true)]
+public class EngineCollection { }
+
+/// <summary>
+/// The server stand-in, started in the test process on free ports.
+/// </summary>
+public sealed class TestServer : IDisposable
+{
+    public readonly SudokuServer Server = new SudokuServer();
+
+    public TestServer()
+    {
+        Server.Start(0, 0);
+    }
+
+    /// <summary>The address setting that points the game at this server.</summary>
+    public string Address => "127.0.0.1:" + Server.HttpPort + ":" + Server.SocketPort;
+
+    public void Dispose()
+    {
+        Server.Stop();
+    }
+}
+
+/// <summary>
+/// The game as a user runs it: the Player host in its own process, driven through its commands.
+/// Each player has its own data folder and device id unless a test passes them.
+/// </summary>
+public sealed class Player : IDisposable
+{
+    static readonly TimeSpan Timeout = TimeSpan.FromSeconds(120);
+    readonly Process process;
+    readonly StringBuilder output = new StringBuilder();
+    readonly object gate = new object();
+    bool exited;
+    public readonly string DataFolder;
+
+    public Player(string serverAddress, string device = null, string dataFolder = null)
+    {
+        DataFolder = dataFolder ?? NewFolder();
+        var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Player.dll"))
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+            StandardOutputEncoding = Encoding.UTF8,
+            StandardInputEncoding = new UTF8Encoding(false),
+            WorkingDirectory = AppContext.BaseDirectory,
+        };
+        start.Environment["SUDOKU_SERVER"] = serverAddress;
+        start.Environment["SUDOKU_DATA"] = DataFolder;
+        start.Environment["SUDOKU_DEVICE"] = device ?? "device-" + Guid.NewGuid().ToString("N");
+        process = Process.Start(start);
+        process.ErrorDataReceived += (s, e) => { };
+        process.BeginErrorReadLine();
+        new Thread(ReadOutput) { IsBackground = true }.Start();
+        Reply();
+    }
+
+    public static string NewFolder()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "sudoku-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        return dir;
+    }
+
+    void ReadOutput()
+    {
+        var buffer = new char[4096];
+        int n;
+        while ((n = process.StandardOutput.Read(buffer, 0, buffer.Length)) > 0)
+        {
+            lock (gate)
+            {
+                output.Append(buffer, 0, n);
+                Monitor.PulseAll(gate);
+            }
+        }
+        lock (gate)
+        {
+            exited = true;
+            Monitor.PulseAll(gate);
+        }
+    }
+
+    /// <summary>Everything printed up to the next prompt, or to the end when the game quits.</summary>
+    string Reply()
+    {
+        var deadline = DateTime.UtcNow + Timeout;
+        lock (gate)
+        {
+            while (true)
+            {
+                string text = output.ToString();
+                int prompt = text.IndexOf("> ", StringComparison.Ordinal);
+                if (prompt >= 0)
+                {
+                    output.Remove(0, prompt + 2);
+                    return text.Substring(0, prompt);
+                }
+                if (exited)
+                {
+                    output.Clear();
+                    return text;
+                }
+                Assert.True(DateTime.UtcNow < deadline, "the Player did not answer in time: " + text);
+                Monitor.Wait(gate, 1000);
+            }
+        }
+    }
+
+    /// <summary>Runs one command and returns what the Player printed; an exception in the game fails the test.</summary>
+    public string Do(string command)
+    {
+        process.StandardInput.WriteLine(command);
+        process.StandardInput.Flush();
+        string reply = Reply();
+        Assert.DoesNotContain("exception:", reply);
+        return reply;
+    }
+
+    /// <summary>Runs several commands; returns the last reply.</summary>
+    public string Do(params string[] commands)
+    {
+        string reply = string.Empty;
+        foreach (string c in commands)
+        {
+            reply = Do(c);
+        }
+        return reply;
+    }
+
+    public string Show(string path = "")
+    {
+        return Do(("show " + path).TrimEnd());
+    }
+
+    /// <summary>The text of one object as show prints it, or null when it is not on screen.</summary>
+    public string Text(string path)
+    {
+        foreach (string line in Show(path).Split('\n'))
+        {
+            if (line.StartsWith(path + ": \"", StringComparison.Ordinal))
+            {
+                int start = path.Length + 3;
+                return line.Substring(start, line.LastIndexOf('"') - start);
+            }
+        }
+        return null;
+    }
+
+    /// <summary>Lets game time pass until show prints the text (the network answers in real time).</summary>
+    public string WaitFor(string text, string path = "", double seconds = 30)
+    {
+        var deadline = DateTime.UtcNow + TimeSpan.FromSeconds(seconds);
+        while (true)
+        {
+            string shown = Show(path);
+            if (shown.Contains(text))
+            {
+                return shown;
+            }
+            Assert.True(DateTime.UtcNow < deadline, "not shown: " + text + "\n" + shown);
+            Do("wait 0.5");
+        }
+    }
+
+    /// <summary>Starts the game, lets the splash log in and load the main menu.</summary>
+    public Player Start()
+    {
+        WaitFor("Canvas_Main_New/Panel_Main");
+        Do("wait 3");
+        return this;
+    }
+
+    public bool HasExited
+    {
+        get
+        {
+            lock (gate)
+            {
+                return exited;
+            }
+        }
+    }
+
+    public void Dispose()
+    {
+        if (!process.HasExited)
+        {
+            process.Kill(true);
+        }
+        process.WaitForExit();
+        process.Dispose();
+    }
+}
+
+/// <summary>
+/// The levels shipped in numlevel, with their solutions, as the tests read them.
+/// </summary>
+public static class Levels
+{
+    static readonly string[] Lines = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "numlevel.txt")).Split('\n');
+
+    /// <summary>Puzzle and solution of the level with that header, e.g. "4_1_1".</summary>
+    public static (string exam, string result) Get(string header)
+    {
+        string line = Lines.First(l => l.StartsWith("[" + header + "]", StringComparison.Ordinal)).Trim();
+        string[] parts = line.Substring(line.IndexOf(']') + 1).Split('-');
+        return (parts[0], parts[1]);
+    }
+}
+
+/// <summary>
+/// Resets the engine and the game's static data to a fresh data folder, for tests run in this process.
+/// </summary>
+public static class InProcess
+{
+    public static string FreshData()
+    {
+        string dir = Player.NewFolder();
+        Environment.SetEnvironmentVariable("SUDOKU_DATA", dir);
+        Restart();
+        return dir;
+    }
+
+    /// <summary>What a restart of the app does to the game's static data: it is read again from udata.md.</summary>
+    public static void Restart()
+    {
+        StandIn.Reset();
+        typeof(PlayerData).TypeInitializer.Invoke(null, null);
+    }
+}
