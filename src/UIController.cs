@@ -145,15 +145,14 @@ public class UIController : MonoBehaviour {
         GameMain.Instance.gameMode = GameMode.Test;
         GameMain.Instance.StartGame(0, false, string.Empty,int.Parse(levelInfo[1]));
         HWindowManager.Instance.GetWindow("Canvas_Main_Game").Display();
-        // Starts true so the interval callback keeps running until an input is accepted.
         bool iserror = true;
         // Every 0.001 s fills one empty cell with its solution value; the condition lambda reads
-        // iserror, so timing continues only while the last input was rejected.
+        // iserror, so timing continues while inputs are accepted and stops at a rejected one.
         StartCoroutine(HTimer.IntervalTiming(0.001f, () => {
             UISelectItem item=GameController.Instance.GetEmptySelectItem();
             string value = GameController.Instance.GetResultValue(item.index);
             iserror= !GameController.Instance.ValueInput(item, value);
-        }, () => iserror));
+        }, () => !iserror));
 
     }
 
