@@ -406,6 +406,8 @@ public class GameMain : MonoBehaviour
             this.currentGameStatus = GamingStatus.Prepare;
             return;
         }
+        // The timer starts before the board so that the guide shown by onGameSrart pauses it.
+        timerCorotine = StartCoroutine(Timing());
         // An empty map means a ranked level from currentLevels; otherwise the map is a
         // special-round board.
         if (map == string.Empty)
@@ -431,7 +433,6 @@ public class GameMain : MonoBehaviour
         uikeyboard.InitKeyBorad(gridnum);
 
 
-        timerCorotine = StartCoroutine(Timing());
         this.currentGameStatus = GamingStatus.Prepare;
     }
 
@@ -459,7 +460,7 @@ public class GameMain : MonoBehaviour
         {
             // Special rounds keep the board itself in levelInfo.result, and levelNum holds the
             // round id.
-            StartGame(dc.time, false, dc.levelInfo.result, -1);
+            StartGame(dc.time, true, dc.levelInfo.result, -1);
             PlayerData.intlevel.nid = int.Parse(dc.levelInfo.levelNum);
 
             foreach (OperationStep osp in dc.currentInfo)
@@ -564,6 +565,7 @@ public class GameMain : MonoBehaviour
             ufinish.text_progerss.text = (currentLevel + 1) + "/" + GetCurrentLevelsMaxCount();
             //完成关卡数记录
             PlayerData.PutUserMate(currentMode, (currentLevel + 1) + string.Empty);
+            if (onGameOver != null) onGameOver(currentLevels[currentLevel]);
             PlayerData.RemoveDontCompleteLevel(currentMode, string.Empty + (currentLevel + 1));
             HWindowManager.Instance.GetWindow("Canvas_Main_New").DoRefreshForce();
         }

@@ -17,6 +17,10 @@ public static class MainScene
 
     private static Transform prefabs;
 
+    private static UIPanelZ hourlyHub;
+
+    private static UIController uiController;
+
     public static void Build()
     {
         prefabs = Make("Prefabs", null, false).transform;
@@ -33,7 +37,8 @@ public static class MainScene
         GameController controller = Root("GameController").AddComponent<GameController>();
         GameMain gm = Root("GameMain").AddComponent<GameMain>();
         controller.gm = gm;
-        Root("UIController").AddComponent<UIController>().nightMask.SetActive(false);
+        uiController = Root("UIController").AddComponent<UIController>();
+        uiController.nightMask.SetActive(false);
         TheNewNetService net = Root("TheNewNetService").AddComponent<TheNewNetService>();
         Root("ShowFPS").AddComponent<ShowFPS>();
 
@@ -73,6 +78,7 @@ public static class MainScene
         select.listViewMode = ListView(select.transform, "listViewMode", "ModeRow");
         select.listViewMode.itemPrefab.AddComponent<Image>();
         Stars(select.listViewMode.itemPrefab.AddComponent<ModeItem>().starPaTrans);
+        select.checkMarkTrans.gameObject.AddComponent<Image>().sprite = Resources.Load<Sprite>("Texture/checkmark");
 
         UIPanelChangeAvatar avatar = Panel<UIPanelChangeAvatar>("UIPanel_ChangeAvatar", window);
         string[] avatars = new string[20];
@@ -87,14 +93,12 @@ public static class MainScene
         rank.listview = RankList(rank.transform);
         rank.toggleRoot = Toggles(rank.transform, "toggleRoot");
         rank.toggleRootRank = Toggles(rank.transform, "toggleRootRank", "Toggle_Level", "Toggle_Hourly", "Toggle_Versus");
-        Panel<UIPanelZ>("Panel_UI_Zd", window);
+        hourlyHub = Panel<UIPanelZ>("Panel_UI_Zd", window);
         UIPanelSearch search = Panel<UIPanelSearch>("Panel_seach", window);
         search.tr_mode = Toggles(search.transform, "tr_mode", "Toggle_Local", "Toggle_Online");
         search.tr_level = Toggles(search.transform, "tr_level", gm.modeInfo);
 
-        UIPanelHelp help = Panel<UIPanelHelp>("Panel_Help", window);
-        help.content = Swap(help.content, help.sr.content);
-        Prefab(help.TextObj, "HelpText").AddComponent<Text>();
+        Help(window);
 
         // Mail: the opened mail's texts and buttons live in emailContent, shown while a mail is open.
         UIPanelEmail mail = Panel<UIPanelEmail>("Panel_Email", window);
@@ -121,7 +125,9 @@ public static class MainScene
         award.awardListView = ListView(award.transform, "awardListView", "AwardRow");
         award.awardPre = Swap(award.awardPre, award.awardListView.itemPrefab);
         award.transPa = Swap(award.transPa, award.awardListView.contentRect);
-        award.awardPre.AddComponent<AwardItem>().headSprites = Sprites("title", Titles);
+        AwardItem awardRow = award.awardPre.AddComponent<AwardItem>();
+        awardRow.headSprites = Sprites("title", Titles);
+        awardRow.obj_lock.AddComponent<Image>().sprite = Resources.Load<Sprite>("Texture/lock");
 
         // The mode buttons are scene-wired to UIController.StartGame; texts[i] is mode modeInfo[i].
         UIPanelChallange challenge = Panel<UIPanelChallange>("Panel_Challange", window);
@@ -137,6 +143,8 @@ public static class MainScene
 
         UIPanel_MainSeting settings = Panel<UIPanel_MainSeting>("Panel_MainSeting", window);
         settings.toggle_sound = Add<HUIToggle>("toggle_sound", settings.transform);
+        // The WeChat button binds the account.
+        settings.button_wechat.AddComponent<Button>().onClick.AddListener(uiController.DisplayWeiXinLogin);
     }
 
     /// <summary>
@@ -145,6 +153,7 @@ public static class MainScene
     private static void BuildMain()
     {
         UIMainWindow window = Window<UIMainWindow>("Canvas_Main", false);
+        Help(window);
         UIPanelFeedBack feedback = Panel<UIPanelFeedBack>("Panel_feedback", window);
         feedback.listview = ListView(feedback.transform, "listview", "FeedbackRow");
         foreach (string text in new string[] { "Text_username", "Text_date", "Text_Content" })
@@ -168,6 +177,17 @@ public static class MainScene
             Add<Text>("Text_Name", slot);
             Add<Text>("Text_Time", slot);
             row.ranks.Add(slot.gameObject);
+        }
+        // The hub's buttons, one per hourly type, open this list for their type.
+        for (int i = 0; i < 5; i++)
+        {
+            int type = i;
+            Button button = Add<Button>("btn_type" + i, hourlyHub.transform);
+            button.onClick.AddListener(delegate
+            {
+                hourly.SetLevelCode(type);
+                hourly.SetInFormer();
+            });
         }
     }
 
@@ -226,7 +246,7 @@ public static class MainScene
         for (int i = 0; i < finish.starPreArr.Length; i++)
         {
             finish.starPreArr[i] = Make("Star" + i, prefabs);
-            finish.starPreArr[i].AddComponent<Image>();
+            finish.starPreArr[i].AddComponent<Image>().sprite = Resources.Load<Sprite>("Texture/star1");
             finish.starPreArr[i].AddComponent<WinStarPanel>();
         }
         Panel<UIPanelGamePause>("Panel_Pause", window);
@@ -239,6 +259,7 @@ public static class MainScene
     {
         UIOnlineServiceWindow window = Window<UIOnlineServiceWindow>("Canvas_Online", false);
         window.newNetService = net;
+        Help(window);
         UIPanelDuizhanRank lobby = Panel<UIPanelDuizhanRank>("Panel_RankPass", window, true);
         // The window's search button is the lobby's "Button_Match".
         window.btnSearchPlayer.name = "Button_Match";
@@ -275,6 +296,16 @@ public static class MainScene
         GameObject go = active ? Root(name) : Make(name, null, false);
         go.AddComponent<Canvas>();
         return go.AddComponent<T>();
+    }
+
+    /// <summary>
+    /// The help page of a window that offers help (UIController's Shudu* pages take the window's name).
+    /// </summary>
+    private static void Help(HWindowBase window)
+    {
+        UIPanelHelp help = Panel<UIPanelHelp>("Panel_Help", window);
+        help.content = Swap(help.content, help.sr.content);
+        Prefab(help.TextObj, "HelpText").AddComponent<Text>();
     }
 
     /// <summary>
@@ -317,7 +348,12 @@ public static class MainScene
         UIListView list = ListView(panel, "listview", "RankRow");
         list.itemPrefab.AddComponent<Image>();
         list.itemPrefab.AddComponent<Button>();
-        list.itemPrefab.AddComponent<UIRankPassItem>().spriteHeadBG = Sprites("rankBg", 4);
+        UIRankPassItem row = list.itemPrefab.AddComponent<UIRankPassItem>();
+        row.spriteHeadBG = Sprites("rankBg", 4);
+        // Row backgrounds: the player's own row is drawn with the second.
+        Sprite[] rowSprites = Sprites("rankRow", 2);
+        row.spriteDefault = rowSprites[0];
+        row.spriteSelect = rowSprites[1];
         return list;
     }
 

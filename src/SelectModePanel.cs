@@ -164,6 +164,8 @@ public class SelectModePanel : BasePanel, OnScrollChangeListener
 
     private void ClearToInit()
     {
+        // The check mark sits in a row (ModeItem.BtnStart), so it is taken out before the rows go.
+        checkMarkTrans.SetParent(transform);
         listViewMode.ClearItems();
     }
 

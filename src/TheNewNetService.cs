@@ -212,6 +212,8 @@ public class TheNewNetService : MonoBehaviour, IUIKeyBoardEventListner, IBerryPe
         GameMain.Instance.SetGameMode("net", -1);
         UIPanel panel = HWindowManager.Instance.GetWindow("Canvas_Online").GetChildPanel("Players");
 
+        // The match is found: the window's search counter stops.
+        panel.windowParent.StopAllCoroutines();
         panel.Display();
         Transform myPanelTs = panel.transform.Find("Image_left");
         Transform otherPanelTs = panel.transform.Find("Image_right");
@@ -237,6 +239,7 @@ public class TheNewNetService : MonoBehaviour, IUIKeyBoardEventListner, IBerryPe
         // The players panel stays up for 3 seconds before the board starts.
         base.StartCoroutine(HTimer.Timing(3f, () =>
         {
+            panel.Shut();
             StartGame(joinPlayerInfo, "");
             if (isMachine)
             {
@@ -407,6 +410,7 @@ public class TheNewNetService : MonoBehaviour, IUIKeyBoardEventListner, IBerryPe
             case 5:
                 {
                     int progress = messageData.GetInt();
+                    otherprogress = progress;
                     gameWindow.slider_ouhter.value = progress * 1f / GameController.Instance.GetBlankCount();
                     gameWindow.slider_net.text_outherProgress.text = progress + "/" + GameController.Instance.GetBlankCount();
 

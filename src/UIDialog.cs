@@ -40,7 +40,8 @@ public class UIDialog : MonoBehaviour
 
     /// <summary>
     /// The cancel button is shown only when onCancel is given. Either button hides the dialog and
-    /// then runs its action, so an action may open the next dialog.
+    /// then runs its action, so an action may open the next dialog. The dialog takes the place of a
+    /// loading tip (the error paths show their dialog while their tip is up).
     /// </summary>
     public void ShowDialog(string title, string message, Action onOk, Action onCancel = null)
     {
@@ -65,6 +66,7 @@ public class UIDialog : MonoBehaviour
                 onCancel();
             });
         }
+        loading.SetActive(false);
         dialog.SetActive(true);
     }
 

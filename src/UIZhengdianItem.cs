@@ -138,6 +138,7 @@ public class UIZhengdianItem : MonoBehaviour
         PlayerData.intlevel = il2.intlevel;
         HWindowManager.Instance.GetWindow("Canvas_Main").GetChildPanel("Panel_zhngdianlist").Shut();
         HWindowManager.Instance.GetWindow("Canvas_Main_Game").Display();
+        UIDialog.Instance.ShowLoadingTips(GameUtils.TransText("15035"), false);
     }
 
     private IEnumerator AddTime()

@@ -12,7 +12,7 @@ using UnityEngine.UI;
 
 static class Program
 {
-    static int s_Reported;
+    static int s_Reported, s_NativeReported;
 
     static void Main()
     {
@@ -53,10 +53,11 @@ static class Program
 
     static void Say(string s) => Console.Out.WriteLine(s);
 
-    // New exceptions, then Application.Quit.
+    // New exceptions and native calls, then Application.Quit.
     static void AfterCommand()
     {
         ReportExceptions();
+        ReportNativeCalls();
         if (StandIn.QuitRequested) Exit();
     }
 
@@ -68,10 +69,20 @@ static class Program
             Say("exception: " + all[s_Reported].GetType().Name + ": " + Escape(all[s_Reported].Message));
     }
 
+    // What the game asked of the phone (ads, WeChat sign-in, sharing), as the host sees it.
+    static void ReportNativeCalls()
+    {
+        var all = StandIn.NativeCalls;
+        if (s_NativeReported > all.Count) s_NativeReported = 0;
+        for (; s_NativeReported < all.Count; s_NativeReported++)
+            Say("native: " + Escape(all[s_NativeReported]));
+    }
+
     static void Exit()
     {
         StandIn.Quit();
         ReportExceptions();
+        ReportNativeCalls();
         Say("quit");
         Console.Out.Flush();
         Environment.Exit(0);
@@ -194,6 +205,8 @@ static class Program
             if (!s.IsActive() || !s.IsInteractable()) sb.Append(", not interactable");
             sb.Append(']');
         }
+        var image = go.GetComponent<Image>();
+        if (image != null && image.enabled && image.sprite != null) sb.Append(" [image ").Append(image.sprite.name).Append(']');
         return sb.ToString();
     }
 

@@ -78,6 +78,7 @@ namespace GameServer
         readonly Dictionary<int, User> users = new Dictionary<int, User>();
         readonly Dictionary<string, int> devices = new Dictionary<string, int>();
         readonly Dictionary<string, int> openIds = new Dictionary<string, int>();
+        readonly Dictionary<string, string> weChatUsers = new Dictionary<string, string>(); // device id -> WeChat user signed in there
         readonly List<Mail> mails = new List<Mail>();
         readonly List<UserComment2> comments = new List<UserComment2>();
         readonly List<Challenge> challenges = new List<Challenge>();
@@ -91,6 +92,8 @@ namespace GameServer
         public double BotDelay { get { return versus.BotDelay; } set { versus.BotDelay = value; } }
         /// <summary>Seconds before op 10 ends a running match.</summary>
         public double MatchTime { get { return versus.MatchTime; } set { versus.MatchTime = value; } }
+        /// <summary>What ioschacktime answers: "1" shows the WeChat button in the settings.</summary>
+        public string IosCheck { get; set; } = "1";
 
         public SudokuServer()
         {
@@ -200,7 +203,7 @@ namespace GameServer
                     if (key == HttpUrls.ioschacktime)
                     {
                         MessageData md = new MessageData();
-                        md.AddString("1");
+                        md.AddString(IosCheck);
                         reply = md.ToDataBytes();
                     }
                     else if (actions.TryGetValue(key, out action))
@@ -368,7 +371,9 @@ namespace GameServer
         // ---------------------------------------------------------------- level map and ranked modes
 
         // passLevelz: uid, level, isPlayed, stars -> coins paid: the slot's first-clear coins the first time,
-        // its normal coins on a replay (the slot is stars-1); the best stars are kept.
+        // its normal coins on a replay (the slot is stars-1); the best stars are kept. A replay is what
+        // SelectModePanel offers the normal coins for and UIPanelLevelFinish shows under "通关"; its client
+        // sends the best stars, so a replay of a lower row is paid the best row's normal coins.
         byte[] PassLevel(MessageData md, HttpListenerRequest request)
         {
             User u = Find(md.GetInt());
@@ -538,6 +543,13 @@ namespace GameServer
         }
 
         // ---------------------------------------------------------------- mail
+
+        /// <summary>Mail from the game's operators to a user, with gold to claim (0 for a plain notice).</summary>
+        public void SendMail(int uid, string head, string text, int gold)
+        {
+            lock (gate)
+                mails.Add(new Mail { Id = nextMailId++, Uid = uid, Gold = gold, Head = head, Text = text, Created = DateTime.Now });
+        }
 
         // pageMail: uid, page (from 1) -> List<MailMsg>, newest first; empty body when the page has none.
         byte[] PageMail(MessageData md, HttpListenerRequest request)
@@ -767,12 +779,26 @@ namespace GameServer
             return Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(text))).ToLowerInvariant().Substring(0, 24);
         }
 
-        // GET /sns/oauth2/access_token: the openid is derived from the code, so one device gives one openid.
-        static string WeChatToken(string code)
+        /// <summary>Signs the phone with that device id in to a WeChat user; two phones with one user share its openid.</summary>
+        public void SetWeChatUser(string device, string user)
+        {
+            lock (gate)
+                weChatUsers[device] = user;
+        }
+
+        // GET /sns/oauth2/access_token: the openid is derived from the WeChat user of the phone that made the code
+        // ("code-" + device id), by default a user of its own, so one device gives one openid.
+        string WeChatToken(string code)
         {
             if (string.IsNullOrEmpty(code))
                 return JsonSerializer.Serialize(new Dictionary<string, object> { { "errcode", 40029 }, { "errmsg", "invalid code" } }, Json);
-            string openid = "o" + Hash("openid:" + code);
+            string user;
+            lock (gate)
+            {
+                if (!weChatUsers.TryGetValue(code.StartsWith("code-") ? code.Substring(5) : code, out user))
+                    user = code;
+            }
+            string openid = "o" + Hash("openid:" + user);
             return JsonSerializer.Serialize(new Dictionary<string, object>
             {
                 { "access_token", "token_" + Hash("token:" + openid) }, { "expires_in", 7200 },

@@ -55,7 +55,6 @@ public sealed class Player : IDisposable
             RedirectStandardInput = true,
             RedirectStandardOutput = true,
             RedirectStandardError = true,
-            StandardOutputEncoding = Encoding.UTF8,
             StandardInputEncoding = new UTF8Encoding(false),
             WorkingDirectory = AppContext.BaseDirectory,
         };
@@ -76,15 +75,20 @@ public sealed class Player : IDisposable
         return dir;
     }
 
+    // Reads the bytes as they come: a StreamReader waits for more after a full buffer, holding back the prompt.
     void ReadOutput()
     {
-        var buffer = new char[4096];
+        Stream stream = process.StandardOutput.BaseStream;
+        Decoder decoder = Encoding.UTF8.GetDecoder();
+        var bytes = new byte[4096];
+        var chars = new char[4100];
         int n;
-        while ((n = process.StandardOutput.Read(buffer, 0, buffer.Length)) > 0)
+        while ((n = stream.Read(bytes, 0, bytes.Length)) > 0)
         {
+            int count = decoder.GetChars(bytes, 0, n, chars, 0);
             lock (gate)
             {
-                output.Append(buffer, 0, n);
+                output.Append(chars, 0, count);
                 Monitor.PulseAll(gate);
             }
         }
