@@ -72,11 +72,6 @@ public class MessageData
         WriteInt32(value);
     }
 
-    public void AddFloat(float value)
-    {
-        BinaryPrimitives.WriteSingleLittleEndian(Grow(4), value);
-    }
-
     public void AddString(string value)
     {
         WriteString(value);

@@ -33,7 +33,6 @@ namespace UnityEngine
         internal virtual string GetName() => m_Name;
         internal virtual void SetName(string value) => m_Name = value ?? "";
         public HideFlags hideFlags { get; set; }
-        public int GetInstanceID() => m_InstanceId;
 
         public override string ToString() => IsNull(this) ? "null" : name + " (" + GetType().FullName + ")";
         public override int GetHashCode() => m_InstanceId;

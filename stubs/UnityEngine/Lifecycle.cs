@@ -104,9 +104,7 @@ namespace UnityEngine
             while (Engine.s_Time + Engine.Epsilon < target) Engine.Frame();
         }
         public static void PressKey(KeyCode key) => Engine.s_KeysNext.Add(key);
-        public static void Quit() => Engine.SendToAll("OnApplicationQuit", true);
-        // Sends OnApplicationFocus(hasFocus) (or the parameterless form) to every behaviour.
-        public static void Focus(bool hasFocus) => Engine.SendToAll("OnApplicationFocus", hasFocus);
+        public static void Quit() => Engine.SendToAll("OnApplicationQuit");
         public static void Reset() => Engine.Reset();
     }
 
@@ -227,10 +225,10 @@ namespace UnityEngine
             }
         }
 
-        internal static void SendToAll(string message, bool arg)
+        internal static void SendToAll(string message)
         {
             foreach (var mb in s_Behaviours.ToArray())
-                if (!mb.m_Destroyed && mb.m_Awoken) SendEngineMessage(mb, message, arg);
+                if (!mb.m_Destroyed && mb.m_Awoken) SendEngineMessage(mb, message);
         }
 
         internal static void Reset()
@@ -263,35 +261,28 @@ namespace UnityEngine
         const BindingFlags AllInstance = BindingFlags.DeclaredOnly | BindingFlags.Instance |
             BindingFlags.Public | BindingFlags.NonPublic;
 
-        // A parameterless method by name (private ones too) on the most-derived type, walking up base classes;
-        // OnApplicationFocus may also take a bool.
+        // A parameterless method by name (private ones too) on the most-derived type, walking up base classes.
         internal static MethodInfo FindMessage(Type type, string name)
         {
             if (s_MessageCache.TryGetValue((type, name), out var cached)) return cached;
             MethodInfo found = null;
             for (var t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object) && found == null; t = t.BaseType)
             {
-                MethodInfo withBool = null;
                 foreach (var m in t.GetMethods(AllInstance))
                 {
-                    if (m.Name != name || m.IsGenericMethodDefinition) continue;
-                    var ps = m.GetParameters();
-                    if (ps.Length == 0) { found = m; break; }
-                    if (name == "OnApplicationFocus" && ps.Length == 1 && ps[0].ParameterType == typeof(bool)) withBool = m;
+                    if (m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length == 0) { found = m; break; }
                 }
-                found ??= withBool;
             }
             s_MessageCache[(type, name)] = found;
             return found;
         }
 
-        internal static void SendEngineMessage(MonoBehaviour mb, string name, bool boolArg = true)
+        internal static void SendEngineMessage(MonoBehaviour mb, string name)
         {
             if (mb.m_Destroyed) return;
             var m = FindMessage(mb.GetType(), name);
             if (m == null) return;
-            object[] args = m.GetParameters().Length == 0 ? null : new object[] { boolArg };
-            CallMethod(mb, m, args);
+            CallMethod(mb, m, null);
         }
 
         // Calls a message; an IEnumerator result is started as a coroutine, as Unity does. Exceptions are reported.

@@ -8,7 +8,6 @@ namespace UnityEngine
     {
         static string Text(object message) => message == null ? "Null" : message.ToString();
         public static void Log(object message) => Console.Error.WriteLine("[log] " + Text(message));
-        public static void LogWarning(object message) => Console.Error.WriteLine("[warning] " + Text(message));
         public static void LogError(object message) => Console.Error.WriteLine("[error] " + Text(message));
         public static void LogException(Exception exception) => Console.Error.WriteLine("[exception] " + exception);
     }
@@ -26,7 +25,6 @@ namespace UnityEngine
     public static class Input
     {
         public static bool GetKeyDown(KeyCode key) => Engine.s_KeysNow.Contains(key);
-        public static bool GetKey(KeyCode key) => Engine.s_KeysNow.Contains(key);
     }
 
     public enum KeyCode

@@ -1,11 +1,10 @@
 // Stand-in for the Unity engine (UnityEngine core): Transform hierarchy and RectTransform (every GameObject gets one).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform m_Parent;
         internal readonly List<Transform> m_Children = new List<Transform>();
@@ -92,8 +91,6 @@ namespace UnityEngine
                 list.Insert(Math.Clamp(index, 0, list.Count), m_GameObject);
             }
         }
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
         public Vector3 localPosition { get => m_LocalPosition; set => m_LocalPosition = value; }
         public Vector3 localScale { get => m_LocalScale; set => m_LocalScale = value; }
@@ -114,7 +111,6 @@ namespace UnityEngine
         internal Vector3 InverseTransformPointInternal(Vector3 w) =>
             Vector3.SafeDivide(worldRotation.Inverse().Rotate(w - position), lossyScale, Vector3.zero);
 
-        public IEnumerator GetEnumerator() => m_Children.ToArray().GetEnumerator();
     }
 
     public sealed class RectTransform : Transform

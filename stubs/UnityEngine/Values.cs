@@ -81,10 +81,6 @@ namespace UnityEngine
         public static float Max(float a, float b) => a > b ? a : b;
         public static int Abs(int value) => Math.Abs(value);
         public static float Abs(float f) => Math.Abs(f);
-        public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-        public static int FloorToInt(float f) => (int)Math.Floor(f);
-        public static int RoundToInt(float f) => (int)Math.Round(f);
-        public static int CeilToInt(float f) => (int)Math.Ceiling(f);
     }
 
     // Deterministic: one fixed-seed generator, so a run is repeatable.
