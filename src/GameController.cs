@@ -80,11 +80,7 @@ public class GameController : MonoBehaviour
             && main.currentLevels[main.currentLevel].result != null
             && main.currentLevels[main.currentLevel].result.Length >= map.Length)
         {
-            string levelResult = string.Empty;
-            for (int i = 0; i < map.Length; i++)
-            {
-                levelResult += main.GetCurrentResult(i);
-            }
+            string levelResult = main.currentLevels[main.currentLevel].result.Substring(0, map.Length);
             // The level's result is used only if it agrees with the clues on the board.
             if (AgreesWithMap(levelResult))
             {
@@ -336,18 +332,7 @@ public class GameController : MonoBehaviour
 
     bool CheckComplete()
     {
-        if (result.Length != map.Length || items.Count != map.Length)
-        {
-            return false;
-        }
-        for (int i = 0; i < items.Count; i++)
-        {
-            if (items[i].selectType != SelectType.Static && !IsSolved(items[i]))
-            {
-                return false;
-            }
-        }
-        return true;
+        return result.Length == map.Length && items.Count == map.Length && GetEmptySelectItem() == null;
     }
 
     /// <summary>
