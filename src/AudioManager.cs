@@ -19,7 +19,8 @@ public class AudioManager
         }
     }
 
-    private bool audioOn = true;
+    // The saved setting ("True"/"False", unset means on) holds from the start.
+    private bool audioOn = PlayerData.GetUserMate("audio") == string.Empty || bool.Parse(PlayerData.GetUserMate("audio"));
 
     public void SetAudioStatus(bool on)
     {

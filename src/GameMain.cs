@@ -80,6 +80,7 @@ public class GameMain : MonoBehaviour
 
         // GameOver runs whenever the controller reports a completed board.
         GameController.Instance.onGameComplete += GameOver;
+        uikeyboard.onTipKeyEvent = delegate { uikeyboard.TipResult(); };
     }
 
 
@@ -377,12 +378,12 @@ public class GameMain : MonoBehaviour
     }
 
     /// <summary>
-    /// Unless iscontinue is set, a saved unfinished copy of the current level is resumed instead of
-    /// starting fresh.
+    /// Unless iscontinue is set, a saved unfinished copy of the current ranked level (empty map) is
+    /// resumed instead of starting fresh.
     /// </summary>
     public void StartGame(int time = 0, bool iscontinue = false, string map = "", int levelid = -1)
     {
-        if (!iscontinue)
+        if (!iscontinue && map == string.Empty)
         {
             // Saved progress is keyed by the 1-based level number, while currentLevel is 0-based.
             DontComplete dc = PlayerData.GetDontCompleteLevel(currentMode, string.Empty + (currentLevel + 1));
@@ -460,7 +461,7 @@ public class GameMain : MonoBehaviour
         {
             // Special rounds keep the board itself in levelInfo.result, and levelNum holds the
             // round id.
-            StartGame(dc.time, true, dc.levelInfo.result, -1);
+            StartGame(dc.time, false, dc.levelInfo.result, -1);
             PlayerData.intlevel.nid = int.Parse(dc.levelInfo.levelNum);
 
             foreach (OperationStep osp in dc.currentInfo)

@@ -78,11 +78,11 @@ namespace GameServer
         readonly Dictionary<int, User> users = new Dictionary<int, User>();
         readonly Dictionary<string, int> devices = new Dictionary<string, int>();
         readonly Dictionary<string, int> openIds = new Dictionary<string, int>();
-        readonly Dictionary<string, string> weChatUsers = new Dictionary<string, string>(); // device id -> WeChat user signed in there
         readonly List<Mail> mails = new List<Mail>();
         readonly List<UserComment2> comments = new List<UserComment2>();
         readonly List<Challenge> challenges = new List<Challenge>();
         List<LevelDataWG> levels = new List<LevelDataWG>();
+        List<UnlockAwardName> titles = new List<UnlockAwardName>();
         HttpListener listener;
         int nextUid = FirstUid, nextMailId = 1, resultOrder;
 
@@ -123,6 +123,7 @@ namespace GameServer
         public void Start(int httpPort, int socketPort)
         {
             levels = TableFileReader.Instance.LoadToBean<LevelDataWG>("LevelDataWG");
+            titles = TableFileReader.Instance.LoadToBean<UnlockAwardName>("UnlockAwardName");
             for (int attempt = 0; ; attempt++)
             {
                 int port = httpPort != 0 ? httpPort : FreePort();
@@ -331,7 +332,8 @@ namespace GameServer
             return Obj(Info(user));
         }
 
-        // regainLevelInfo: bare uid -> GameConfig rebuilt from the map progress; 2 bytes when there is none.
+        // regainLevelInfo: bare uid -> GameConfig rebuilt from the map progress (the stars, the titles they reach as
+        // UIPanelLevelFinish sets them, each ranked mode's count); 2 bytes when there is none.
         byte[] RegainLevelInfo(MessageData md, HttpListenerRequest request)
         {
             User u = Find(md.GetInt());
@@ -342,6 +344,14 @@ namespace GameServer
             config.userMateList.Add(new UserMate("HadPassLevels", u.LevelsPassed + ""));
             foreach (KeyValuePair<int, int> level in u.Stars)
                 config.userMateList.Add(new UserMate("IsPlayed-" + level.Key, level.Key + "-" + Math.Max(1, level.Value - 1) + "-" + level.Value));
+            foreach (KeyValuePair<string, int> mode in u.ModeDone)
+                config.userMateList.Add(new UserMate(mode.Key, mode.Value + ""));
+            config.userMateList.Add(new UserMate("firstAddUpNum", u.StarTotal + ""));
+            int title = 0;
+            for (; title < titles.Count && u.StarTotal >= titles[title].titleNeedStarNUM; title++)
+                config.userMateList.Add(new UserMate("WG_" + title, "1"));
+            if (title > 0)
+                config.userMateList.Add(new UserMate("firstAddIndex", title + ""));
             return Obj(config);
         }
 
@@ -738,13 +748,17 @@ namespace GameServer
             return rank == 0 ? new byte[0] : Obj(new Versus3 { page = (rank - 1) / PageSize, list = PageOf(ranking, rank) });
         }
 
-        // verRank: bare uid -> the reward table List<VerRank>.
+        // verRank: bare uid -> List<VerRank> of the user's versus rank and the coins it earns (RankRewards, else 0);
+        // rank 0 while the user has no rank.
         byte[] VerRankTable(MessageData md, HttpListenerRequest request)
         {
-            List<VerRank> rows = new List<VerRank>();
+            int uid = md.GetInt();
+            int rank = VersusRanking().FindIndex(r => r.uid == uid) + 1;
+            int coins = 0;
             for (int i = 0; i < RankRewards.GetLength(0); i++)
-                rows.Add(new VerRank { rank = RankRewards[i, 0], num = RankRewards[i, 1] });
-            return Obj(rows);
+                if (RankRewards[i, 0] == rank)
+                    coins = RankRewards[i, 1];
+            return Obj(new List<VerRank> { new VerRank { rank = rank, num = coins } });
         }
 
         // saveWinGameData: uid, -1 -> new versus score (+1 win, +2 points).
@@ -779,25 +793,13 @@ namespace GameServer
             return Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(text))).ToLowerInvariant().Substring(0, 24);
         }
 
-        /// <summary>Signs the phone with that device id in to a WeChat user; two phones with one user share its openid.</summary>
-        public void SetWeChatUser(string device, string user)
-        {
-            lock (gate)
-                weChatUsers[device] = user;
-        }
-
-        // GET /sns/oauth2/access_token: the openid is derived from the WeChat user of the phone that made the code
-        // ("code-" + device id), by default a user of its own, so one device gives one openid.
+        // GET /sns/oauth2/access_token: the openid is derived from the WeChat user signed in on the phone that made
+        // the code ("code-" + user), so two phones with one user share its openid.
         string WeChatToken(string code)
         {
             if (string.IsNullOrEmpty(code))
                 return JsonSerializer.Serialize(new Dictionary<string, object> { { "errcode", 40029 }, { "errmsg", "invalid code" } }, Json);
-            string user;
-            lock (gate)
-            {
-                if (!weChatUsers.TryGetValue(code.StartsWith("code-") ? code.Substring(5) : code, out user))
-                    user = code;
-            }
+            string user = code.StartsWith("code-") ? code.Substring(5) : code;
             string openid = "o" + Hash("openid:" + user);
             return JsonSerializer.Serialize(new Dictionary<string, object>
             {

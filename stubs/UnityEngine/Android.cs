@@ -23,7 +23,7 @@ namespace UnityEngine
             Record(methodName, args);
             if (!ReferenceEquals(this, s_Activity)) return;
             if (methodName == "playVideoAd") s_Answers.Add((Engine.s_FrameCount, "OnVideoCompleted", null));
-            else if (methodName == "loginToWeiXin") s_Answers.Add((Engine.s_FrameCount, "AuthorizeToWx", "code-" + SystemInfo.deviceUniqueIdentifier));
+            else if (methodName == "loginToWeiXin") s_Answers.Add((Engine.s_FrameCount, "AuthorizeToWx", "code-" + WeChatUser()));
         }
 
         public void CallStatic(string methodName, params object[] args) => Record(m_ClassName + "." + methodName, args);
@@ -36,6 +36,13 @@ namespace UnityEngine
         }
 
         public void Dispose() { }
+
+        // Setting SUDOKU_WECHAT: the WeChat user signed in on the phone (default: its device id).
+        static string WeChatUser()
+        {
+            string user = Environment.GetEnvironmentVariable("SUDOKU_WECHAT");
+            return string.IsNullOrEmpty(user) ? SystemInfo.deviceUniqueIdentifier : user;
+        }
 
         static void Record(string head, object[] args)
         {

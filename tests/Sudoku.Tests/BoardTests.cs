@@ -151,6 +151,19 @@ public class BoardTests : IDisposable
         Assert.Equal((null, 1), (T(p, "ch4x4/Cell_3/text_value"), Seconds(p)));
     }
 
+    [Fact]
+    public void TheTipKeyOfARanked9x9LevelLeavesOnlyTheSelectedCellsDigitPlain()
+    {
+        using var server = new TestServer();
+        using var p = Start(server, "StartGame 9_1");
+        var (exam, result) = Levels.Get("9_1_1");
+        int blank = exam.IndexOf('0');
+        p.Do($"click {G}ch9x9/Cell_{blank}", Key + "tip");
+        string keys = p.Show(G + "UIKeyBoard/gridlayout");
+        for (char d = '1'; d <= '9'; d++)
+            Assert.Contains($"Key_{d} [button] [image {(d == result[blank] ? "key" + (d - '1') : "key_tips")}]", keys);
+    }
+
     // ---------------------------------------------------------------- in this process
 
     static GameMain LoadMain()

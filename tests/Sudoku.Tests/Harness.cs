@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using GameServer;
 using UnityEngine;
@@ -42,12 +43,12 @@ public sealed class Player : IDisposable
 {
     static readonly TimeSpan Timeout = TimeSpan.FromSeconds(120);
     readonly Process process;
-    readonly StringBuilder output = new StringBuilder();
+    readonly StringBuilder output = new StringBuilder(), log = new StringBuilder();
     readonly object gate = new object();
     bool exited;
     public readonly string DataFolder;
 
-    public Player(string serverAddress, string device = null, string dataFolder = null)
+    public Player(string serverAddress, string device = null, string dataFolder = null, string weChat = null)
     {
         DataFolder = dataFolder ?? NewFolder();
         var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Player.dll"))
@@ -61,8 +62,10 @@ public sealed class Player : IDisposable
         start.Environment["SUDOKU_SERVER"] = serverAddress;
         start.Environment["SUDOKU_DATA"] = DataFolder;
         start.Environment["SUDOKU_DEVICE"] = device ?? "device-" + Guid.NewGuid().ToString("N");
+        if (weChat != null)
+            start.Environment["SUDOKU_WECHAT"] = weChat;
         process = Process.Start(start);
-        process.ErrorDataReceived += (s, e) => { };
+        process.ErrorDataReceived += (s, e) => { lock (log) log.AppendLine(e.Data); };
         process.BeginErrorReadLine();
         new Thread(ReadOutput) { IsBackground = true }.Start();
         Reply();
@@ -187,6 +190,34 @@ public sealed class Player : IDisposable
         WaitFor("Canvas_Main_New/Panel_Main");
         Do("wait 3");
         return this;
+    }
+
+    /// <summary>Quits the game and returns what it logged (the engine's Debug output).</summary>
+    public string QuitAndLog()
+    {
+        Do("quit");
+        process.WaitForExit();
+        lock (log)
+            return log.ToString();
+    }
+
+    /// <summary>Solves the shown ranked level of numlevel with that header on that board by tapping each blank cell and its digit.</summary>
+    public string Solve(string board, string level)
+    {
+        var (exam, result) = Levels.Get(level);
+        for (int i = 0; i < exam.Length; i++)
+            if (exam[i] == '0')
+                Do("click Canvas_Main_Game/" + board + "/Cell_" + i, "click Canvas_Main_Game/UIKeyBoard/gridlayout/Key_" + result[i]);
+        return Show("Canvas_Main_Game/Panel_Accounts");
+    }
+
+    /// <summary>The digits on a board of the game window, cell by cell, 0 for a blank.</summary>
+    public string Board(string board)
+    {
+        char[] cells = Enumerable.Repeat('0', (board[2] - '0') * (board[2] - '0')).ToArray();
+        foreach (Match m in Regex.Matches(Show("Canvas_Main_Game/" + board), @"Cell_(\d+)/text_value: ""(\d)"""))
+            cells[int.Parse(m.Groups[1].Value)] = m.Groups[2].Value[0];
+        return new string(cells);
     }
 
     public bool HasExited

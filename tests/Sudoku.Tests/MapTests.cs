@@ -76,7 +76,8 @@ public class MapTests
     public void FinishingMapLevelsPaysCoinsUnlocksATitleAndAReplayKeepsTheBestStars()
     {
         using var server = new TestServer();
-        using var p = Open(server, "Panel_PassLevel");
+        using var p = new Player(server.Address, "map-coins").Start();
+        p.Do(OpenPanel + "Panel_PassLevel");
 
         // Level 1 (1 star): achievement 101 pays its 10 coins locally at once, the server's answers follow.
         p.Do("click " + Plate(0) + "/clickPlateBtn");
@@ -124,6 +125,13 @@ public class MapTests
         p.Do("send " + Result + " NextLevel");
         Assert.Equal("3/5", p.Text(Progress));
         Assert.Contains("not active", p.Show(Result));
+
+        // Another install of the same user gets back the title and each mode's count.
+        using var again = new Player(server.Address, "map-coins").Start();
+        again.Do(OpenPanel + "Panel_Challange");
+        Assert.Equal(("2/5", "2/5"), (again.Text(Modes + "/Text_4_1"), again.Text(Modes + "/Text_6_1")));
+        again.Do("key Escape", OpenPanel + "Panel_PassLevel");
+        Assert.Equal("数独新手", again.Text(Map + "/text_AwardName"));
     }
 
     [Fact]
@@ -183,9 +191,12 @@ public class MapTests
     public void TheModeListShowsProgressAndServerLimitsAndGoldUnlocksMoreLevels()
     {
         using var server = new TestServer();
-        using (var p = new Player(server.Address, "map-modes", Saved("4_1", "2", "9_5", "50")).Start())
+        using (var p = new Player(server.Address, "map-modes", Saved("4_1", "2")).Start())
         {
-            p.Do(OpenPanel + "Panel_Challange");
+            // Key G (a developer aid) saves 49 levels of 9_5: the 50th is the last below the limit.
+            p.Do("key G", "send UIController StartGame 9_5");
+            Assert.Contains("text_progerss: \"50/50\"", p.Solve("ch9x9", "9_5_50"));
+            p.Do("send UIController BackMainUI", OpenPanel + "Panel_Challange");
             Assert.Equal("3/5", p.Text(Modes + "/Text_4_1"));
             Assert.Equal("50/50", p.Text(Modes + "/Text_9_5"));
             Assert.Equal("0/30", p.Text(Modes + "/Text_9_6"));
@@ -206,6 +217,9 @@ public class MapTests
             p.WaitFor("金币不足！", "UIDialog");
             Assert.Equal("0/30", p.Text(Modes + "/Text_9_6"));
             Assert.Equal("0", p.Text(Modes + "/textGlod"));
+            p.Do(Ok, "send UIController StartGame 9_5");
+            Assert.Equal("51/55", p.Text(Progress));
+            Assert.Equal(Levels.Get("9_5_51").exam, p.Board("ch9x9"));
         }
         // Another install of the same user shows the server's raised limit from its next display on.
         using var again = new Player(server.Address, "map-modes").Start();

@@ -135,6 +135,12 @@ public class MenuTests
         string board = player.Show("Canvas_Main_Game/ch4x4");
         string cell = "Canvas_Main_Game/ch4x4/Cell_" + Enumerable.Range(0, 16).First(i => !board.Contains("/Cell_" + i + "/"));
         player.Do("click " + cell, "click Canvas_Main_Game/UIKeyBoard/gridlayout/Key_1", "wait 3", "send UIController BackMainUI");
+        // Another round starts on its own board and clock, and leaving it unplayed saves nothing.
+        player.Do("click Canvas_Main_New/Panel_UI_Zd/btn_type0");
+        player.WaitFor("#2 ", first.Replace("[0]", "[1]") + "/txt_levelID");
+        player.Do("wait 0.1", "click " + first.Replace("[0]", "[1]") + "/btn_start", "wait 2");
+        Assert.Equal(" [00:01]", player.Text(Time));
+        player.Do("send UIController BackMainUI");
         // A ranked game left unfinished is not listed here.
         player.Do("send UIController StartGame 4_1", "key Escape", "click Canvas_Main_Game/ch4x4/Cell_3",
             "click Canvas_Main_Game/UIKeyBoard/gridlayout/Key_3", "send UIController BackMainUI");
@@ -186,11 +192,8 @@ public class MenuTests
         using var player = new Player(server.Address).Start();
         Assert.StartsWith("FPS:", player.Text("ShowFPS/text"));
 
-        player.Do("key G", "send Canvas_Main_New OpenChildPanel Panel_Challange");
-        Assert.Equal("50/50", player.Text("Canvas_Main_New/Panel_Challange/Text_9_5"));
-
-        // I and O add the lists once more without clearing them.
-        player.Do("key Escape", "send Canvas_Main_New OpenChildPanel Panel_AchieveSystem");
+        // I and O add the lists once more without clearing them (G is in MapTests).
+        player.Do("send Canvas_Main_New OpenChildPanel Panel_AchieveSystem");
         const string achievements = "Canvas_Main_New/Panel_AchieveSystem/achieveListView/scrollRect/Content/AchieveRow(Clone)";
         int rows = Rows(player, achievements);
         Assert.NotEqual(0, rows);

@@ -208,27 +208,31 @@ public class OnlineListTests
     }
 
     [Fact]
-    public void TheVersusLobbyShowsThePlayersRankAndScoreAndTheRewardTable()
+    public void TheVersusLobbyShowsThePlayersRankAndScoreAndTheRewardOfThatRank()
     {
+        const string Reward = "Canvas_Online/Panel_RankReward/Item0/";
         using var server = new TestServer();
         using var player = new Player(server.Address).Start();
+        // No match played: no rank and no reward.
+        ThroughGate(player, "DisplayDuiZhan");
+        player.Do("send Canvas_Online OpenChildPanel Panel_RankReward");
+        player.WaitFor("暂无排名", Reward + "Text");
+        Assert.Equal("暂无奖励", player.Text(Reward + "Text (1)"));
+        player.Do("key Escape", "key Escape", "key Escape");
+
         int other = Login(server, "other");
         foreach (int uid in new[] { other, other, other, 10001, 10001 })
         {
             Post(server, "saveWinGameData", uid, -1);
         }
         Post(server, "saveFialedGameData", 10001, -1);
-        ThroughGate(player, "DisplayDuiZhan");
+        player.Do("send UIController DisplayDuiZhan");
         player.WaitFor("第2名", "Canvas_Online/Panel_RankPass/text_bottom_rank");
         Assert.Equal("积分： 2", player.Text("Canvas_Online/Panel_RankPass/text_bottom_totalScore"));
 
         player.Do("send Canvas_Online OpenChildPanel Panel_RankReward");
-        player.WaitFor("Item2/Text", "Canvas_Online/Panel_RankReward");
-        for (int i = 0; i < 3; i++)
-        {
-            Assert.Equal(SudokuServer.RankRewards[i, 0] + "", player.Text("Canvas_Online/Panel_RankReward/Item" + i + "/Text"));
-            Assert.Equal(SudokuServer.RankRewards[i, 1] + "", player.Text("Canvas_Online/Panel_RankReward/Item" + i + "/Text (1)"));
-        }
+        player.WaitFor("\"2\"", Reward + "Text");
+        Assert.Equal("300", player.Text(Reward + "Text (1)"));
     }
 
     [Fact]

@@ -197,16 +197,14 @@ public class ProfileTests
     public void WeChatBoundToAnotherAccountSyncsThatAccountsLevels()
     {
         using var server = new TestServer();
-        server.Server.SetWeChatUser("phone-a", "wx-ming");
-        server.Server.SetWeChatUser("phone-b", "wx-ming");
-        using (var a = new Player(server.Address, "phone-a").Start())
+        using (var a = new Player(server.Address, "phone-a", weChat: "wx-ming").Start())
         {
             Rename(a, "小明");
             OpenSettings(a);
             Assert.Equal("绑定成功！", Bind(a, true));
         }
         Post(server, "passLevelz", 10001, 1, 0, 1); // phone A passes map level 1: the first 4x4 level
-        using var b = new Player(server.Address, "phone-b").Start();
+        using var b = new Player(server.Address, "phone-b", weChat: "wx-ming").Start();
         OpenSettings(b);
         Assert.Equal("数据同步成功！", Bind(b, true));
         b.Do("send Canvas_Main_New OpenChildPanel Panel_Main");
@@ -237,16 +235,24 @@ public class ProfileTests
         string data = Player.NewFolder();
         using (var p = new Player(server.Address, "phone", data).Start())
         {
+            p.Do("send UIController StartGame 4_1", "key Escape");
+            p.Solve("ch4x4", "4_1_1");
+            p.Do("key Escape");
             OpenSettings(p);
             string shown = p.Show(Settings);
             Assert.Contains("button_lang/Text: \"中文\"", shown);
             Assert.Contains("toggle_sound [toggle on]", shown);
-            p.Do($"click {Settings}/toggle_sound", "quit");
+            p.Do($"click {Settings}/toggle_sound");
+            Assert.Contains("AudioManager play: win", p.QuitAndLog());
         }
         server.Server.IosCheck = "0";
         using var again = new Player(server.Address, "phone", data).Start();
-        again.Do("send Canvas_Main_New OpenChildPanel Panel_MainSeting", "wait 2");
+        // The saved setting holds from the start, before the settings are shown.
+        again.Do("send UIController StartGame 4_1");
+        again.Solve("ch4x4", "4_1_2");
+        again.Do("key Escape", "send Canvas_Main_New OpenChildPanel Panel_MainSeting", "wait 2");
         Assert.Contains("toggle_sound [toggle off]", again.Show(Settings));
         Assert.StartsWith("not active", again.Show(Settings + "/button_wechat"));
+        Assert.DoesNotContain("AudioManager play: win", again.QuitAndLog());
     }
 }
