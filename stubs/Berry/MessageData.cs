@@ -4,14 +4,12 @@
 //   ToDataBytes() = [1 byte operation code][the written items, in order]. CreateMessage(bytes) takes the
 //   operation code from byte 0 and reads the items from byte 1 on; an empty array is operation code 0 with
 //   nothing to read. Reading past the end throws EndOfStreamException.
-//   int, uint: 4 bytes. float: 4 bytes (IEEE single). bool, byte, sbyte: 1 byte (bool 0/1).
-//   short, ushort, char: 2 bytes. long, ulong, double: 8 bytes. enum: as an int.
+//   int: 4 bytes. float (GetFloat): 4 bytes (IEEE single). bool: 1 byte (0/1).
 //   string: int = number of bytes of its UTF-8 form, then those bytes; null = -1 and nothing more.
-//   list (List<T>, T[], IList<T>): int count (-1 = null), then each element as a value of the declared T.
+//   list (List<T>, IList<T>): int count (-1 = null), then each element as a value of the declared T.
 //   class object: its public instance fields in declaration order, base class fields first, each written
 //     by its declared type. Wherever a class object is a field or a list element it is preceded by a
-//     1-byte presence flag (0 = null, nothing follows; 1 = the fields follow). A struct (not primitive)
-//     is its fields, with no flag.
+//     1-byte presence flag (0 = null, nothing follows; 1 = the fields follow).
 //   AddObject(x) at top level: a list is count + elements; a class object is its fields WITHOUT a flag
 //     (Pakcet2Object fills an existing object, so there is nothing to mark); a primitive or string as above.
 //   Pakcet2Object(target) reads, from the current cursor, what AddObject(target) would have written.
@@ -111,7 +109,6 @@ public class MessageData
         switch (model.Kind)
         {
             case Kind.Class:
-            case Kind.Struct:
                 ReadFields(model, target);
                 break;
             case Kind.List:
@@ -122,17 +119,6 @@ public class MessageData
                     TypeModel element = model.Element;
                     for (int i = 0; i < count; i++)
                         list.Add(ReadValue(element, null));
-                    break;
-                }
-            case Kind.Array:
-                {
-                    Array array = (Array)target;
-                    int count = ReadCount();
-                    if (count != array.Length)
-                        throw new InvalidDataException("MessageData.Pakcet2Object: the message holds " + count + " elements but the array has " + array.Length + ".");
-                    TypeModel element = model.Element;
-                    for (int i = 0; i < count; i++)
-                        array.SetValue(ReadValue(element, null), i);
                     break;
                 }
             default:
@@ -155,21 +141,9 @@ public class MessageData
         switch (model.Kind)
         {
             case Kind.Bool: Grow(1)[0] = (bool)value ? (byte)1 : (byte)0; break;
-            case Kind.Byte: Grow(1)[0] = (byte)value; break;
-            case Kind.SByte: Grow(1)[0] = unchecked((byte)(sbyte)value); break;
-            case Kind.Int16: BinaryPrimitives.WriteInt16LittleEndian(Grow(2), (short)value); break;
-            case Kind.UInt16: BinaryPrimitives.WriteUInt16LittleEndian(Grow(2), (ushort)value); break;
-            case Kind.Char: BinaryPrimitives.WriteUInt16LittleEndian(Grow(2), (char)value); break;
             case Kind.Int32: WriteInt32((int)value); break;
-            case Kind.UInt32: BinaryPrimitives.WriteUInt32LittleEndian(Grow(4), (uint)value); break;
-            case Kind.Int64: BinaryPrimitives.WriteInt64LittleEndian(Grow(8), (long)value); break;
-            case Kind.UInt64: BinaryPrimitives.WriteUInt64LittleEndian(Grow(8), (ulong)value); break;
-            case Kind.Single: BinaryPrimitives.WriteSingleLittleEndian(Grow(4), (float)value); break;
-            case Kind.Double: BinaryPrimitives.WriteDoubleLittleEndian(Grow(8), (double)value); break;
-            case Kind.Enum: WriteInt32(unchecked((int)Convert.ToInt64(value))); break;
             case Kind.String: WriteString((string)value); break;
             case Kind.List:
-            case Kind.Array:
                 {
                     IList list = (IList)value;
                     if (list == null)
@@ -194,9 +168,6 @@ public class MessageData
                     WriteFields(model, value);
                 }
                 break;
-            case Kind.Struct:
-                WriteFields(model, value);
-                break;
         }
     }
 
@@ -218,18 +189,7 @@ public class MessageData
         switch (model.Kind)
         {
             case Kind.Bool: return Take(1)[0] != 0;
-            case Kind.Byte: return Take(1)[0];
-            case Kind.SByte: return unchecked((sbyte)Take(1)[0]);
-            case Kind.Int16: return BinaryPrimitives.ReadInt16LittleEndian(Take(2));
-            case Kind.UInt16: return BinaryPrimitives.ReadUInt16LittleEndian(Take(2));
-            case Kind.Char: return (char)BinaryPrimitives.ReadUInt16LittleEndian(Take(2));
             case Kind.Int32: return GetInt();
-            case Kind.UInt32: return BinaryPrimitives.ReadUInt32LittleEndian(Take(4));
-            case Kind.Int64: return BinaryPrimitives.ReadInt64LittleEndian(Take(8));
-            case Kind.UInt64: return BinaryPrimitives.ReadUInt64LittleEndian(Take(8));
-            case Kind.Single: return GetFloat();
-            case Kind.Double: return BinaryPrimitives.ReadDoubleLittleEndian(Take(8));
-            case Kind.Enum: return Enum.ToObject(model.Type, GetInt());
             case Kind.String: return ReadString();
             case Kind.List:
                 {
@@ -243,16 +203,6 @@ public class MessageData
                         list.Add(ReadValue(element, null));
                     return list;
                 }
-            case Kind.Array:
-                {
-                    int count = ReadCount();
-                    if (count < 0)
-                        return null;
-                    Array array = Array.CreateInstance(model.Element.Type, count);
-                    for (int i = 0; i < count; i++)
-                        array.SetValue(ReadValue(model.Element, null), i);
-                    return array;
-                }
             case Kind.Class:
                 {
                     if (Take(1)[0] == 0)
@@ -260,12 +210,6 @@ public class MessageData
                     object obj = existing ?? model.CreateInstance();
                     ReadFields(model, obj);
                     return obj;
-                }
-            case Kind.Struct:
-                {
-                    object boxed = existing ?? model.CreateInstance();
-                    ReadFields(model, boxed);
-                    return boxed;
                 }
         }
         throw new InvalidOperationException("MessageData: unknown kind " + model.Kind);
@@ -340,8 +284,7 @@ public class MessageData
 
     private enum Kind
     {
-        Bool, Byte, SByte, Int16, UInt16, Char, Int32, UInt32, Int64, UInt64, Single, Double,
-        Enum, String, List, Array, Class, Struct
+        Bool, Int32, String, List, Class
     }
 
     private sealed class TypeModel
@@ -350,10 +293,10 @@ public class MessageData
 
         public readonly Type Type;
         public readonly Kind Kind;
-        public readonly TypeModel Element;   // List and Array
-        public readonly FieldInfo[] Fields;  // Class and Struct
+        public readonly TypeModel Element;   // List
+        public readonly FieldInfo[] Fields;  // Class
         private readonly Type concreteType;  // what CreateInstance makes (List<T> for an IList<T> field)
-        private readonly bool creatable;     // a struct, or a type with a public parameterless constructor
+        private readonly bool creatable;     // a type with a public parameterless constructor
         private TypeModel[] fieldModels;     // filled on first use, so recursive types can be described
 
         public static TypeModel Get(Type type)
@@ -366,7 +309,7 @@ public class MessageData
 
         public bool IsContainer
         {
-            get { return Kind == Kind.List || Kind == Kind.Class || Kind == Kind.Struct; }
+            get { return Kind == Kind.List || Kind == Kind.Class; }
         }
 
         public TypeModel[] FieldModels
@@ -397,54 +340,32 @@ public class MessageData
             Type = type;
             concreteType = type;
             Kind = KindOf(type);
-            if (Kind == Kind.Array)
-            {
-                if (type.GetArrayRank() != 1)
-                    throw new NotSupportedException("MessageData: only one-dimensional arrays are supported, not " + type + ".");
-                Element = Get(type.GetElementType());
-            }
-            else if (Kind == Kind.List)
+            if (Kind == Kind.List)
             {
                 Type elementType = ListElementType(type);
                 Element = Get(elementType);
                 if (type.IsInterface)
                     concreteType = typeof(List<>).MakeGenericType(elementType);
             }
-            else if (Kind == Kind.Class || Kind == Kind.Struct)
+            else if (Kind == Kind.Class)
             {
                 Fields = PublicFields(type);
             }
-            creatable = concreteType.IsValueType || (!concreteType.IsAbstract && concreteType.GetConstructor(Type.EmptyTypes) != null);
+            creatable = !concreteType.IsAbstract && concreteType.GetConstructor(Type.EmptyTypes) != null;
         }
 
         private static Kind KindOf(Type type)
         {
-            if (type.IsEnum) return Kind.Enum;
             if (type == typeof(bool)) return Kind.Bool;
-            if (type == typeof(byte)) return Kind.Byte;
-            if (type == typeof(sbyte)) return Kind.SByte;
-            if (type == typeof(short)) return Kind.Int16;
-            if (type == typeof(ushort)) return Kind.UInt16;
-            if (type == typeof(char)) return Kind.Char;
             if (type == typeof(int)) return Kind.Int32;
-            if (type == typeof(uint)) return Kind.UInt32;
-            if (type == typeof(long)) return Kind.Int64;
-            if (type == typeof(ulong)) return Kind.UInt64;
-            if (type == typeof(float)) return Kind.Single;
-            if (type == typeof(double)) return Kind.Double;
             if (type == typeof(string)) return Kind.String;
-            if (type.IsArray) return Kind.Array;
+            if (type.IsValueType || type.IsArray)
+                throw new NotSupportedException("MessageData cannot write or read a " + type + ".");
             if (ListElementType(type) != null && (type.IsInterface || typeof(IList).IsAssignableFrom(type)))
                 return Kind.List;
-            if (type.IsValueType)
-            {
-                if (type.IsPrimitive || type.Namespace == "System")
-                    throw new NotSupportedException("MessageData cannot write or read a " + type + ".");
-                return Kind.Struct;
-            }
             if (type == typeof(object) || type.IsInterface || type.IsAbstract || typeof(Delegate).IsAssignableFrom(type)
                 || typeof(IDictionary).IsAssignableFrom(type) || typeof(IEnumerable).IsAssignableFrom(type))
-                throw new NotSupportedException("MessageData cannot write or read a " + type + "; use plain classes, List<T> or arrays.");
+                throw new NotSupportedException("MessageData cannot write or read a " + type + "; use plain classes or List<T>.");
             return Kind.Class;
         }
 

@@ -20,7 +20,6 @@ namespace GameServer
             public TcpClient Tcp;
             public NetworkStream Stream;
             public readonly object SendLock = new object();
-            public string Nickname;
             public PlayerInfo Player;
             public double SearchSince = -1; // seconds on the server clock; -1 = not searching
             public Match Match;
@@ -167,11 +166,7 @@ namespace GameServer
             {
                 lock (gate)
                 {
-                    if (op == 1)
-                    {
-                        try { conn.Nickname = md.GetString(); } catch (Exception) { }
-                    }
-                    else if ((op == 5 || op == 7 || op == 8) && conn.Match != null)
+                    if ((op == 5 || op == 7 || op == 8) && conn.Match != null)
                     {
                         outgoing.Add(new KeyValuePair<Conn, byte[]>(conn.Match.Other(conn), body));
                         if (op != 5)

@@ -59,11 +59,8 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly byte[] m_Bytes;
-        public TextAsset() : this("") { }
-        public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
 
-        public byte[] bytes => (byte[])m_Bytes.Clone();
         public string text
         {
             get
@@ -112,7 +109,6 @@ namespace UnityEngine
 
         public override int width => m_Width;
         public override int height => m_Height;
-        public TextureFormat format => m_Format;
         internal bool HasAlpha => m_Format != TextureFormat.RGB24;
         internal byte[] RawPixels => m_Pixels;
 

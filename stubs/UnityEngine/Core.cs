@@ -12,15 +12,6 @@ namespace UnityEngine
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class RequireComponent : Attribute
-    {
-        public Type m_Type0;
-        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-    }
 
     public class Object
     {
@@ -62,9 +53,7 @@ namespace UnityEngine
         }
 
         public static Object Instantiate(Object original) => Engine.Instantiate(original, null);
-        public static Object Instantiate(Object original, Transform parent) => Engine.Instantiate(original, parent);
         public static T Instantiate<T>(T original) where T : Object => (T)Engine.Instantiate(original, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Instantiate(original, parent);
 
         public static void Destroy(Object obj) => Engine.Destroy(obj, false);
         public static void DestroyImmediate(Object obj) => Engine.Destroy(obj, true);
@@ -76,12 +65,6 @@ namespace UnityEngine
             go.transform.root.gameObject.m_DontDestroyOnLoad = true;
         }
 
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            var all = Engine.FindObjects<T>(false);
-            return all.Count > 0 ? all[0] : null;
-        }
-        public static T[] FindObjectsOfType<T>() where T : Object => Engine.FindObjects<T>(false).ToArray();
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => Engine.FindObjects<T>(includeInactive).ToArray();
     }
 
@@ -92,12 +75,7 @@ namespace UnityEngine
         internal bool m_ActiveSelf = true;
         internal bool m_DontDestroyOnLoad;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (var t in components) AddComponent(t);
-        }
         internal GameObject(string name, bool asRoot)
         {
             this.name = name;
@@ -134,11 +112,6 @@ namespace UnityEngine
             foreach (var c in m_Components) if (c is T t) return t;
             return default;
         }
-        public Component GetComponent(Type type)
-        {
-            foreach (var c in m_Components) if (type.IsInstanceOfType(c)) return c;
-            return null;
-        }
         public T[] GetComponents<T>()
         {
             var list = new List<T>();
@@ -159,17 +132,6 @@ namespace UnityEngine
             Engine.CollectInChildren(this, includeInactive, list, false);
             return list.ToArray();
         }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = m_Transform; t is not null; t = t.m_Parent)
-            {
-                if (!t.m_GameObject.activeInHierarchy) continue;
-                var c = t.m_GameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default;
-        }
-
         public void SendMessage(string methodName) => Engine.SendMessage(this, methodName, null, false);
         public void SendMessage(string methodName, object value) => Engine.SendMessage(this, methodName, value, true);
 
@@ -188,19 +150,12 @@ namespace UnityEngine
         internal override string GetName() => m_GameObject is not null ? m_GameObject.name : base.GetName();
         internal override void SetName(string value) { if (m_GameObject is not null) m_GameObject.name = value; else base.SetName(value); }
 
-        // Called on engine components after Instantiate copied their fields.
-        internal virtual void AfterClone() { }
-
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
         public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
         public T GetComponentInChildren<T>() => m_GameObject.GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => m_GameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>() => m_GameObject.GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>();
-        public void SendMessage(string methodName) => m_GameObject.SendMessage(methodName);
-        public void SendMessage(string methodName, object value) => m_GameObject.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component

@@ -18,7 +18,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction> m_Calls = new List<UnityAction>();
         public UnityEvent() { }
         public void AddListener(UnityAction call) { if (call != null) m_Calls.Add(call); }
-        public void RemoveListener(UnityAction call) => m_Calls.RemoveAll(c => c == call);
         public void Invoke() { foreach (var c in m_Calls.ToArray()) c(); }
         internal override void ClearListeners() => m_Calls.Clear();
     }
@@ -28,7 +27,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
         public UnityEvent() { }
         public void AddListener(UnityAction<T0> call) { if (call != null) m_Calls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) => m_Calls.RemoveAll(c => c == call);
         public void Invoke(T0 arg0) { foreach (var c in m_Calls.ToArray()) c(arg0); }
         internal override void ClearListeners() => m_Calls.Clear();
     }
@@ -43,9 +41,6 @@ namespace UnityEngine.EventSystems
 
     public interface IEventSystemHandler { }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
-    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
 
     public class PointerEventData
     {

@@ -16,16 +16,10 @@ namespace UnityEngine
         {
             if (routine is not null && ReferenceEquals(routine.m_Owner, this)) routine.m_Done = true;
         }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var c in Engine.s_Coroutines)
-                if (ReferenceEquals(c.m_Owner, this) && ReferenceEquals(c.m_Root, routine)) c.m_Done = true;
-        }
         public void StopAllCoroutines() => Engine.StopCoroutines(this);
 
         public void Invoke(string methodName, float time) =>
             Engine.s_Invokes.Add(new Engine.InvokeEntry { Target = this, Method = methodName, Due = Engine.s_Time + time, Frame = Engine.s_FrameCount });
-        public void CancelInvoke() => Engine.s_Invokes.RemoveAll(e => ReferenceEquals(e.Target, this));
         public void CancelInvoke(string methodName) => Engine.s_Invokes.RemoveAll(e => ReferenceEquals(e.Target, this) && e.Method == methodName);
 
         public static void print(object message) => Debug.Log(message);
@@ -45,7 +39,6 @@ namespace UnityEngine
     {
         internal bool m_IsDone;
         public bool isDone => m_IsDone;
-        public float progress => m_IsDone ? 1f : 0f;
     }
 
     public abstract class CustomYieldInstruction : IEnumerator
@@ -56,19 +49,11 @@ namespace UnityEngine
         public virtual void Reset() { }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => !m_Predicate();
-    }
-
     internal enum WaitKind { NextFrame, Seconds, EndOfFrame, Custom, Async, Routine }
 
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour m_Owner;
-        internal readonly IEnumerator m_Root;
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal bool m_Done;
         internal WaitKind m_Kind;
@@ -79,7 +64,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator root)
         {
             m_Owner = owner;
-            m_Root = root;
             m_Stack.Push(root);
         }
     }
@@ -98,11 +82,6 @@ namespace UnityEngine
         public static void LoadScene(string name) => Engine.LoadSceneNow(name);
         public static void Frame() => Engine.Frame();
         public static void RunFrames(int n) { for (int i = 0; i < n; i++) Engine.Frame(); }
-        public static void Wait(float seconds)
-        {
-            double target = Engine.s_Time + seconds;
-            while (Engine.s_Time + Engine.Epsilon < target) Engine.Frame();
-        }
         public static void PressKey(KeyCode key) => Engine.s_KeysNext.Add(key);
         public static void Quit() => Engine.SendToAll("OnApplicationQuit");
         public static void Reset() => Engine.Reset();
@@ -160,8 +139,6 @@ namespace UnityEngine
                 ResumeCoroutines(false);
                 RunSceneLoads();
                 DG.Tweening.TweenEngine.Advance(StandIn.Step);
-                foreach (var mb in s_Behaviours.ToArray())
-                    if (mb.m_Started && mb.isActiveAndEnabled) SendEngineMessage(mb, "LateUpdate");
                 AndroidJavaObject.DeliverAnswers();
                 ResumeCoroutines(true);
                 RunPendingDestroys();
@@ -597,7 +574,6 @@ namespace UnityEngine
             foreach (var (src, dst) in pairs)
                 foreach (var f in SerializedFields(src.GetType()))
                     f.SetValue(dst, Remap(f.GetValue(src), map));
-            foreach (var (_, dst) in pairs) dst.AfterClone();
             if (root.activeInHierarchy) ActiveChanged(root);
             return root;
         }

@@ -5,6 +5,5 @@ namespace UnityEngine.SceneManagement
     {
         // Loads on the next frame; isDone is set once the scene's builder has run.
         public static AsyncOperation LoadSceneAsync(string sceneName) => Engine.QueueSceneLoad(sceneName);
-        public static void LoadScene(string sceneName) => Engine.LoadSceneNow(sceneName);
     }
 }

@@ -16,10 +16,7 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime => StandIn.Step;
-        public static float unscaledDeltaTime => StandIn.Step;
-        public static float time => (float)Engine.s_Time;
         public static float realtimeSinceStartup => (float)Engine.s_Time;
-        public static int frameCount => Engine.s_FrameCount;
     }
 
     public static class Input
@@ -43,17 +40,9 @@ namespace UnityEngine
         Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
     }
 
-    public enum RuntimePlatform
-    {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
-        LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
-    }
-
     public static class Application
     {
         public static void Quit() => StandIn.QuitRequested = true;
-        public static bool isPlaying => true;
-        public static RuntimePlatform platform => RuntimePlatform.Android;
         public static SystemLanguage systemLanguage => SystemLanguage.ChineseSimplified;
 
         // Setting SUDOKU_DATA (read at each use); default "data" under the current directory.

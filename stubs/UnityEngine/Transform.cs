@@ -94,7 +94,6 @@ namespace UnityEngine
 
         public Vector3 localPosition { get => m_LocalPosition; set => m_LocalPosition = value; }
         public Vector3 localScale { get => m_LocalScale; set => m_LocalScale = value; }
-        public Vector3 localEulerAngles { get => m_LocalRotation.ToEuler(); set => m_LocalRotation = Quat.Euler(value); }
 
         public Vector3 position
         {
@@ -126,7 +125,6 @@ namespace UnityEngine
             set => m_LocalPosition = new Vector3(value.x, value.y, m_LocalPosition.z);
         }
         public Vector2 sizeDelta { get => m_SizeDelta; set => m_SizeDelta = value; }
-        public Rect rect => new Rect(-m_SizeDelta.x * 0.5f, -m_SizeDelta.y * 0.5f, m_SizeDelta.x, m_SizeDelta.y);
     }
 
     // Rotation math for Transform (not public; Unity's Quaternion is not needed by the game).
@@ -150,26 +148,6 @@ namespace UnityEngine
             if (len < 1e-9) return identity;
             double half = degrees * Math.PI / 360.0, s = Math.Sin(half) / len;
             return new Quat(axis.x * s, axis.y * s, axis.z * s, Math.Cos(half));
-        }
-
-        // Unity order: rotate about Z, then X, then Y.
-        public static Quat Euler(Vector3 e) =>
-            AngleAxis(e.y, new Vector3(0, 1, 0)) * AngleAxis(e.x, new Vector3(1, 0, 0)) * AngleAxis(e.z, new Vector3(0, 0, 1));
-
-        public Vector3 ToEuler()
-        {
-            double sx = Math.Clamp(2 * (w * x - y * z), -1.0, 1.0);
-            double ex = Math.Asin(sx);
-            double ey = Math.Atan2(2 * (w * y + x * z), 1 - 2 * (x * x + y * y));
-            double ez = Math.Atan2(2 * (w * z + x * y), 1 - 2 * (x * x + z * z));
-            return new Vector3(Deg(ex), Deg(ey), Deg(ez));
-        }
-        static float Deg(double r)
-        {
-            double d = r * 180.0 / Math.PI % 360.0;
-            if (d < 0) d += 360.0;
-            if (d >= 359.99995) d = 0;
-            return (float)d;
         }
 
         public Vector3 Rotate(Vector3 v)

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine.UI and the UI-related core components Canvas, CanvasGroup, Animator): state and events, no rendering or layout.
-using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -95,77 +94,21 @@ namespace UnityEngine.UI
         public class ToggleEvent : UnityEvent<bool> { }
 
         [SerializeField] bool m_IsOn;
-        [SerializeField] internal ToggleGroup m_Group;
         public ToggleEvent onValueChanged = new ToggleEvent();
 
         public bool isOn { get => m_IsOn; set => Set(value, true); }
         public void SetIsOnWithoutNotify(bool value) => Set(value, false);
 
-        public ToggleGroup group
-        {
-            get => m_Group;
-            set
-            {
-                if (ReferenceEquals(m_Group, value)) return;
-                m_Group?.m_Toggles.Remove(this);
-                m_Group = value;
-                if (value is null) return;
-                value.m_Toggles.Add(this);
-                if (m_IsOn && IsActive() && value.IsActive()) value.NotifyToggleOn(this, true);
-            }
-        }
-
-        // Unity's rule: in an active group, the last toggle that is on stays on unless allowSwitchOff.
         void Set(bool value, bool sendCallback)
         {
             if (m_IsOn == value) return;
             m_IsOn = value;
-            if (!Object.IsNull(m_Group) && m_Group.IsActive() && IsActive())
-            {
-                if (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff))
-                {
-                    m_IsOn = true;
-                    m_Group.NotifyToggleOn(this, sendCallback);
-                }
-            }
             if (sendCallback) onValueChanged.Invoke(m_IsOn);
         }
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
             if (IsActive() && IsInteractable()) isOn = !isOn;
-        }
-
-        internal override void AfterClone() { if (m_Group is not null && !m_Group.m_Toggles.Contains(this)) m_Group.m_Toggles.Add(this); }
-    }
-
-    public class ToggleGroup : UIBehaviour
-    {
-        [SerializeField] bool m_AllowSwitchOff;
-        internal readonly List<Toggle> m_Toggles = new List<Toggle>();
-        public bool allowSwitchOff { get => m_AllowSwitchOff; set => m_AllowSwitchOff = value; }
-
-        List<Toggle> ActiveMembers()
-        {
-            var list = new List<Toggle>();
-            foreach (var t in m_Toggles)
-                if (!t.m_Destroyed && ReferenceEquals(t.m_Group, this) && t.IsActive()) list.Add(t);
-            return list;
-        }
-
-        internal void NotifyToggleOn(Toggle toggle, bool sendCallback)
-        {
-            foreach (var t in ActiveMembers())
-            {
-                if (ReferenceEquals(t, toggle)) continue;
-                if (sendCallback) t.isOn = false; else t.SetIsOnWithoutNotify(false);
-            }
-        }
-
-        public bool AnyTogglesOn()
-        {
-            foreach (var t in ActiveMembers()) if (t.isOn) return true;
-            return false;
         }
     }
 
@@ -222,7 +165,6 @@ namespace UnityEngine.UI
         public class ScrollRectEvent : UnityEvent<Vector2> { }
 
         [SerializeField] RectTransform m_Content;
-        [SerializeField] float m_Horizontal;
         [SerializeField] float m_Vertical = 1f;
         [SerializeField] ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
 
@@ -234,12 +176,7 @@ namespace UnityEngine.UI
         public float verticalNormalizedPosition
         {
             get => m_Vertical;
-            set { if (m_Vertical == value) return; m_Vertical = value; m_OnValueChanged.Invoke(new Vector2(m_Horizontal, m_Vertical)); }
-        }
-        public float horizontalNormalizedPosition
-        {
-            get => m_Horizontal;
-            set { if (m_Horizontal == value) return; m_Horizontal = value; m_OnValueChanged.Invoke(new Vector2(m_Horizontal, m_Vertical)); }
+            set { if (m_Vertical == value) return; m_Vertical = value; m_OnValueChanged.Invoke(new Vector2(0f, m_Vertical)); }
         }
     }
 
@@ -256,7 +193,6 @@ namespace UnityEngine.UI
     }
 
     public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
 
     public class GridLayoutGroup : LayoutGroup
     {
@@ -265,8 +201,4 @@ namespace UnityEngine.UI
         public Vector2 cellSize { get => m_CellSize; set => m_CellSize = value; }
         public Vector2 spacing { get => m_Spacing; set => m_Spacing = value; }
     }
-
-    // Placeholders: present so scenes can carry them; no layout is computed.
-    public class ContentSizeFitter : UIBehaviour { }
-    public class Mask : UIBehaviour { }
 }

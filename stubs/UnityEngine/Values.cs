@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine core): value types (Vector2, Vector3, Color, Rect, RectOffset), Mathf and Random.
-using System;
 using System.Globalization;
 
 namespace UnityEngine
@@ -9,7 +8,6 @@ namespace UnityEngine
         public float x, y;
         public Vector2(float x, float y) { this.x = x; this.y = y; }
         public static Vector2 zero => new Vector2(0, 0);
-        public static Vector2 one => new Vector2(1, 1);
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
@@ -75,12 +73,6 @@ namespace UnityEngine
         public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
         public static float Clamp01(float value) => Clamp(value, 0f, 1f);
-        public static int Min(int a, int b) => a < b ? a : b;
-        public static float Min(float a, float b) => a < b ? a : b;
-        public static int Max(int a, int b) => a > b ? a : b;
-        public static float Max(float a, float b) => a > b ? a : b;
-        public static int Abs(int value) => Math.Abs(value);
-        public static float Abs(float f) => Math.Abs(f);
     }
 
     // Deterministic: one fixed-seed generator, so a run is repeatable.
@@ -92,13 +84,11 @@ namespace UnityEngine
         public Random() { }
 
         public static void InitState(int seed) => s_Rng = new System.Random(seed);
-        public static float value => (float)s_Rng.NextDouble();
         public static int Range(int minInclusive, int maxExclusive)
         {
             if (minInclusive == maxExclusive) return minInclusive;
             if (minInclusive > maxExclusive) return s_Rng.Next(maxExclusive + 1, minInclusive + 1);
             return s_Rng.Next(minInclusive, maxExclusive);
         }
-        public static float Range(float minInclusive, float maxInclusive) => minInclusive + (float)s_Rng.NextDouble() * (maxInclusive - minInclusive);
     }
 }
