@@ -6,8 +6,4 @@ public class Bnuser
     public int UID;
     public string name;
     public int score;
-
-    public Bnuser()
-    {
-    }
 }

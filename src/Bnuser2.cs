@@ -9,8 +9,4 @@ public class Bnuser2
     public int numid;
     public int level;
     public List<Bnuser> list = new List<Bnuser>();
-
-    public Bnuser2()
-    {
-    }
 }

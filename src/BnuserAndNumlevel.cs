@@ -5,8 +5,4 @@ public class BnuserAndNumlevel
 {
     public UserInfo UserInfo = new UserInfo();
     public RankUserLevel numlevel = new RankUserLevel();
-
-    public BnuserAndNumlevel()
-    {
-    }
 }

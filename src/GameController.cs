@@ -75,35 +75,11 @@ public class GameController : MonoBehaviour
     string FindResult()
     {
         GameMain main = Main;
-        if (main != null && (main.gameMode == GameMode.TIAOZHAN || main.gameMode == GameMode.Test)
-            && main.currentLevels != null && main.currentLevel >= 0 && main.currentLevel < main.currentLevels.Count
-            && main.currentLevels[main.currentLevel].result != null
-            && main.currentLevels[main.currentLevel].result.Length >= map.Length)
+        if (main != null && (main.gameMode == GameMode.TIAOZHAN || main.gameMode == GameMode.Test))
         {
-            string levelResult = main.currentLevels[main.currentLevel].result.Substring(0, map.Length);
-            // The level's result is used only if it agrees with the clues on the board.
-            if (AgreesWithMap(levelResult))
-            {
-                return levelResult;
-            }
+            return main.currentLevels[main.currentLevel].result;
         }
         return GameCore.Solve(map);
-    }
-
-    bool AgreesWithMap(string solution)
-    {
-        for (int i = 0; i < map.Length; i++)
-        {
-            if (solution[i] < '1' || solution[i] > (char)('0' + gridNum))
-            {
-                return false;
-            }
-            if (map[i] != '0' && map[i] != solution[i])
-            {
-                return false;
-            }
-        }
-        return true;
     }
 
     /// <summary>

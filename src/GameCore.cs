@@ -68,50 +68,24 @@ public class GameCore
     /// </summary>
     public static string Solve(string map)
     {
-        string solution;
-        CountSolutions(map, 1, out solution);
-        return solution;
-    }
-
-    /// <summary>
-    /// Number of solutions of map, counted up to limit.
-    /// </summary>
-    public static int CountSolutions(string map, int limit)
-    {
-        string solution;
-        return CountSolutions(map, limit, out solution);
-    }
-
-    public static int CountSolutions(string map, int limit, out string solution)
-    {
-        solution = null;
         int gridNum = (int)Math.Round(Math.Sqrt(map.Length));
-        if (gridNum == 0 || gridNum * gridNum != map.Length || gridNum > 9)
-        {
-            return 0;
-        }
         int[] grid = new int[map.Length];
         for (int i = 0; i < map.Length; i++)
         {
-            int d = map[i] - '0';
-            if (d < 0 || d > gridNum)
-            {
-                return 0;
-            }
-            grid[i] = d;
+            grid[i] = map[i] - '0';
         }
-        Solver solver = new Solver(grid, gridNum, limit);
-        int count = solver.Run();
-        if (solver.firstSolution != null)
+        Solver solver = new Solver(grid, gridNum, 1);
+        solver.Run();
+        if (solver.firstSolution == null)
         {
-            StringBuilder sb = new StringBuilder();
-            for (int i = 0; i < solver.firstSolution.Length; i++)
-            {
-                sb.Append(solver.firstSolution[i]);
-            }
-            solution = sb.ToString();
+            return null;
         }
-        return count;
+        StringBuilder sb = new StringBuilder();
+        for (int i = 0; i < solver.firstSolution.Length; i++)
+        {
+            sb.Append(solver.firstSolution[i]);
+        }
+        return sb.ToString();
     }
 
     // A full grid shuffled by the seed, then cells blanked in a seeded order while the puzzle keeps

@@ -566,7 +566,10 @@ public class GameMain : MonoBehaviour
             ufinish.text_progerss.text = (currentLevel + 1) + "/" + GetCurrentLevelsMaxCount();
             //完成关卡数记录
             PlayerData.PutUserMate(currentMode, (currentLevel + 1) + string.Empty);
-            if (onGameOver != null) onGameOver(currentLevels[currentLevel]);
+            if (onGameOver != null)
+            {
+                onGameOver(currentLevels[currentLevel]);
+            }
             PlayerData.RemoveDontCompleteLevel(currentMode, string.Empty + (currentLevel + 1));
             HWindowManager.Instance.GetWindow("Canvas_Main_New").DoRefreshForce();
         }

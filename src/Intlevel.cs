@@ -10,8 +10,4 @@ public class Intlevel
     public string ttime;
     public int usernum;
     public int ptime;
-
-    public Intlevel()
-    {
-    }
 }

@@ -9,8 +9,4 @@ public class Intlevel2
     public Intlevel intlevel = new Intlevel();
     public string state;
     public List<IntlevelUser> list = new List<IntlevelUser>();
-
-    public Intlevel2()
-    {
-    }
 }

@@ -8,8 +8,4 @@ public class IntlevelUser
     public string nikename;
     public string avatar;
     public string time;
-
-    public IntlevelUser()
-    {
-    }
 }

@@ -9,8 +9,4 @@ public class Leveltime
     public string name;
     public string pic;
     public int score;
-
-    public Leveltime()
-    {
-    }
 }

@@ -8,8 +8,4 @@ public class MailMsg
     public string mailText;
     public int exisTime;
     public int isIncludeGlod;
-
-    public MailMsg()
-    {
-    }
 }

@@ -6,10 +6,6 @@ public class Position2
     public int row;
     public int col;
 
-    public Position2()
-    {
-    }
-
     public Position2(int row, int col)
     {
         this.row = row;

@@ -18,8 +18,4 @@ public class RankUserLevel
     public int daoshi;
     public int yinshi;
     public int guoshou;
-
-    public RankUserLevel()
-    {
-    }
 }

@@ -44,8 +44,8 @@ public class UIListView : MonoBehaviour
     }
 
     /// <summary>
-    /// Adds one item at index (-1 = at the end) and returns it; aligns the list when auto-align is
-    /// on and align is true.
+    /// Adds one item at the end (every caller passes index -1) and returns it; aligns the list when
+    /// auto-align is on and align is true.
     /// </summary>
     public GameObject AddItem(int index = -1, bool align = true)
     {
@@ -54,16 +54,7 @@ public class UIListView : MonoBehaviour
         item.transform.localScale = Vector3.one;
         item.SetActive(true);
         items.RemoveAll(i => i == null);
-        if (index >= 0 && index < items.Count)
-        {
-            // Before the item now at that place (the content may hold other children, e.g. a footer).
-            item.transform.SetSiblingIndex(items[index].transform.GetSiblingIndex());
-            items.Insert(index, item);
-        }
-        else
-        {
-            items.Add(item);
-        }
+        items.Add(item);
         if (autoAlign && align)
         {
             AlignVertical();
@@ -109,7 +100,7 @@ public class UIListView : MonoBehaviour
     /// <summary>
     /// Lays the items out top-down, each as tall as its sizeDelta.y, or as height when height is
     /// not negative, inside the padding and spacing of the content's VerticalLayoutGroup if it has
-    /// one; index -1 moves every item, otherwise only that one. The content's height becomes the total.
+    /// one (every caller passes index -1: all items move). The content's height becomes the total.
     /// </summary>
     public void AlignVertical(float height = -1, int index = -1)
     {
@@ -130,10 +121,7 @@ public class UIListView : MonoBehaviour
             {
                 y += spacing;
             }
-            if (index < 0 || index == i)
-            {
-                rect.anchoredPosition = new Vector2(rect.anchoredPosition.x, -y);
-            }
+            rect.anchoredPosition = new Vector2(rect.anchoredPosition.x, -y);
             y += height >= 0 ? height : rect.sizeDelta.y;
         }
         contentRect.sizeDelta = new Vector2(contentRect.sizeDelta.x, y + bottom);

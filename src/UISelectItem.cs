@@ -86,11 +86,6 @@ public class UISelectItem : MonoBehaviour, IPointerClickHandler
         Refresh();
     }
 
-    public bool IsError()
-    {
-        return isError;
-    }
-
     /// <summary>
     /// Pencil marks: entry i is "i+1" when digit i+1 is marked, "" otherwise.
     /// </summary>

@@ -6,8 +6,4 @@ public class UserComment2
     public string name;
     public string time;
     public string commentext;
-
-    public UserComment2()
-    {
-    }
 }

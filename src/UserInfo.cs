@@ -9,8 +9,4 @@ public class UserInfo
     public string avatar;
     public int glod;
     public string phoneip;
-
-    public UserInfo()
-    {
-    }
 }

@@ -5,8 +5,4 @@ public class VerRank
 {
     public int rank;
     public int num;
-
-    public VerRank()
-    {
-    }
 }

@@ -10,8 +10,4 @@ public class Versus2
     public string avatar;
     public int score;
     public int num;
-
-    public Versus2()
-    {
-    }
 }

@@ -7,8 +7,4 @@ public class Versus3
 {
     public int page;
     public List<Versus2> list = new List<Versus2>();
-
-    public Versus3()
-    {
-    }
 }

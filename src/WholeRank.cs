@@ -12,8 +12,4 @@ public class WholeRank
     public string avatar;
     public int score;
     public List<WholeRankGu> gu = new List<WholeRankGu>();
-
-    public WholeRank()
-    {
-    }
 }

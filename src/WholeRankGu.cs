@@ -4,8 +4,4 @@
 public class WholeRankGu
 {
     public int num;
-
-    public WholeRankGu()
-    {
-    }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the game server's versus socket server: frames of [int32 LE length][MessageData.ToDataBytes()];
-// op 1 registers, op 2 searches, op 3 starts a match (seed + both players), op 11 a bot match after BotDelay,
+// op 1 (the nickname) is read and not used, op 2 searches, op 3 starts a match (seed + both players), op 11 a bot match after BotDelay,
 // ops 5/7/8 are relayed to the opponent, op 10 ends a match after MatchTime.
 using System;
 using System.Buffers.Binary;

@@ -65,8 +65,6 @@ namespace UnityEngine
                 else target.SendMessage(answer.Method, answer.Arg);
             }
         }
-
-        internal static void ResetNative() => s_Answers.Clear();
     }
 
     public class AndroidJavaClass : AndroidJavaObject

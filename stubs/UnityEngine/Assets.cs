@@ -34,7 +34,6 @@ namespace UnityEngine
             return s_Cache[(path, t)] = make();
         }
 
-        internal static void ClearCache() => s_Cache.Clear();
 
         static string LastSegment(string path)
         {

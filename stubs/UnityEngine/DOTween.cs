@@ -50,7 +50,6 @@ namespace DG.Tweening
     {
         static readonly List<Tween> s_Tweens = new List<Tween>();
         internal static T Add<T>(T tween) where T : Tween { s_Tweens.Add(tween); return tween; }
-        internal static void Clear() => s_Tweens.Clear();
         internal static void Advance(float deltaTime)
         {
             foreach (var t in s_Tweens.ToArray())

@@ -81,10 +81,8 @@ namespace UnityEngine
         public static void RegisterScene(string name, Action build) => Engine.s_Scenes[name] = build;
         public static void LoadScene(string name) => Engine.LoadSceneNow(name);
         public static void Frame() => Engine.Frame();
-        public static void RunFrames(int n) { for (int i = 0; i < n; i++) Engine.Frame(); }
         public static void PressKey(KeyCode key) => Engine.s_KeysNext.Add(key);
         public static void Quit() => Engine.SendToAll("OnApplicationQuit");
-        public static void Reset() => Engine.Reset();
     }
 
     internal static class Engine
@@ -206,30 +204,6 @@ namespace UnityEngine
         {
             foreach (var mb in s_Behaviours.ToArray())
                 if (!mb.m_Destroyed && mb.m_Awoken) SendEngineMessage(mb, message);
-        }
-
-        internal static void Reset()
-        {
-            if (s_InFrame) throw new InvalidOperationException("StandIn.Reset() was called from inside a frame.");
-            foreach (var root in s_Roots.ToArray()) DestroyNow(root);
-            s_Roots.Clear();
-            s_Behaviours.Clear();
-            s_NeedStart.Clear();
-            s_Coroutines.Clear();
-            s_Invokes.Clear();
-            s_PendingDestroy.Clear();
-            s_PendingLoads.Clear();
-            s_KeysNow.Clear();
-            s_KeysNext.Clear();
-            DG.Tweening.TweenEngine.Clear();
-            AndroidJavaObject.ResetNative();
-            Resources.ClearCache();
-            StandIn.NativeCalls.Clear();
-            StandIn.Exceptions.Clear();
-            StandIn.QuitRequested = false;
-            Random.InitState(Random.DefaultSeed);
-            s_Time = 0;
-            s_FrameCount = 0;
         }
 
         // ---------------------------------------------------------------- messages

@@ -74,8 +74,6 @@ namespace UnityEngine
             if (wasActive != go.activeInHierarchy) Engine.ActiveChanged(go);
         }
 
-        public int GetSiblingIndex() => m_Parent is not null ? m_Parent.m_Children.IndexOf(this) : Engine.s_Roots.IndexOf(m_GameObject);
-
         public void SetSiblingIndex(int index)
         {
             if (m_Parent is not null)

@@ -78,12 +78,10 @@ namespace UnityEngine
     // Deterministic: one fixed-seed generator, so a run is repeatable.
     public sealed class Random
     {
-        internal const int DefaultSeed = 20240601;
-        static System.Random s_Rng = new System.Random(DefaultSeed);
+        static readonly System.Random s_Rng = new System.Random(20240601);
 
         public Random() { }
 
-        public static void InitState(int seed) => s_Rng = new System.Random(seed);
         public static int Range(int minInclusive, int maxExclusive)
         {
             if (minInclusive == maxExclusive) return minInclusive;

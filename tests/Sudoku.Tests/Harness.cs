@@ -7,12 +7,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using GameServer;
-using UnityEngine;
 using Xunit;
-
-// Tests that drive the engine in this process share its global state, so they run one at a time.
-[CollectionDefinition("engine", DisableParallelization = true)]
-public class EngineCollection { }
 
 /// <summary>
 /// The server stand-in, started in the test process on free ports.
@@ -75,6 +70,19 @@ public sealed class Player : IDisposable
     {
         string dir = Path.Combine(Path.GetTempPath(), "sudoku-test-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
+        return dir;
+    }
+
+    /// <summary>A data folder whose save file holds these user-mate keys and values, and no user.</summary>
+    public static string SavedData(params string[] keyValues)
+    {
+        var config = new GameConfig();
+        for (int i = 0; i < keyValues.Length; i += 2)
+            config.userMateList.Add(new UserMate(keyValues[i], keyValues[i + 1]));
+        var data = new MessageData();
+        data.AddObject(config);
+        string dir = NewFolder();
+        File.WriteAllBytes(Path.Combine(dir, "udata.md"), data.ToDataBytes());
         return dir;
     }
 
@@ -259,22 +267,16 @@ public static class Levels
 }
 
 /// <summary>
-/// Resets the engine and the game's static data to a fresh data folder, for tests run in this process.
+/// The game's static data on a fresh data folder, for tests run in this process.
 /// </summary>
 public static class InProcess
 {
-    public static string FreshData()
+    public static void FreshData()
     {
-        string dir = Player.NewFolder();
-        Environment.SetEnvironmentVariable("SUDOKU_DATA", dir);
+        Environment.SetEnvironmentVariable("SUDOKU_DATA", Player.NewFolder());
         Restart();
-        return dir;
     }
 
     /// <summary>What a restart of the app does to the game's static data: it is read again from udata.md.</summary>
-    public static void Restart()
-    {
-        StandIn.Reset();
-        typeof(PlayerData).TypeInitializer.Invoke(null, null);
-    }
+    public static void Restart() => typeof(PlayerData).TypeInitializer.Invoke(null, null);
 }

@@ -1,4 +1,3 @@
-using System.IO;
 using Xunit;
 
 /// <summary>
@@ -16,19 +15,6 @@ public class MapTests
     static string Plate(int k) => Map + "/platesPaTrans/Plate(Clone)[" + k + "]";
     static string Achieve(int i) => Achieves + "[" + i + "]";
 
-    /// <summary>A data folder whose save file holds these user-mate keys and values, and no user.</summary>
-    static string Saved(params string[] keyValues)
-    {
-        var config = new GameConfig();
-        for (int i = 0; i < keyValues.Length; i += 2)
-            config.userMateList.Add(new UserMate(keyValues[i], keyValues[i + 1]));
-        var data = new MessageData();
-        data.AddObject(config);
-        string dir = Player.NewFolder();
-        File.WriteAllBytes(Path.Combine(dir, "udata.md"), data.ToDataBytes());
-        return dir;
-    }
-
     static Player Open(TestServer server, string panel, string data = null)
     {
         var p = new Player(server.Address, null, data).Start();
@@ -43,11 +29,7 @@ public class MapTests
         if (row != null) p.Do("click " + Rows + row + "/selfBtn");
         p.Do("send " + Popup + " EnterGame", "wait 0.1");
         if (!p.Show("Canvas_GUIDE").Contains("not active")) p.Do("key Escape");
-        var (exam, result) = Levels.Get(level);
-        for (int i = 0; i < exam.Length; i++)
-            if (exam[i] == '0')
-                p.Do("click Canvas_Main_Game/" + board + "/Cell_" + i, "click Canvas_Main_Game/UIKeyBoard/gridlayout/Key_" + result[i]);
-        return p.Show(Result);
+        return p.Solve(board, level);
     }
 
     [Fact]
@@ -138,7 +120,7 @@ public class MapTests
     public void AThreeStarFirstClearPaysItsAchievement()
     {
         using var server = new TestServer();
-        using var p = Open(server, "Panel_PassLevel", Saved("HadPassLevels", "2", "WGAch_101", "1", "IsPlayed-1", "1-1-1", "IsPlayed-2", "2-1-2"));
+        using var p = Open(server, "Panel_PassLevel", Player.SavedData("HadPassLevels", "2", "WGAch_101", "1", "IsPlayed-1", "1-1-1", "IsPlayed-2", "2-1-2"));
         p.Do("click " + Plate(2) + "/clickPlateBtn");
         string shown = Play(p, null, "ch9x9", "9_1_1");
         Assert.Contains("Star2(Clone)", shown);
@@ -151,7 +133,7 @@ public class MapTests
     public void AchievementsListEveryRowWithProgressAndStateFromTheSavedKeys()
     {
         using var server = new TestServer();
-        using var p = Open(server, "Panel_AchieveSystem", Saved("HadPassLevels", "7", "WGAch_101", "1", "WGAch_102", "1",
+        using var p = Open(server, "Panel_AchieveSystem", Player.SavedData("HadPassLevels", "7", "WGAch_101", "1", "WGAch_102", "1",
             "WGAch_201", "1", "WGAch3Star", "2", "LimitTimeCounts", "1", "OnlineCounts", "4", "FinishCounts", "2"));
         // Listing earns 601 (100 gold) and 701 (4 earned), but shows the state read before.
         string[] progress = { null, null, "7/10", "7/20", null, "2/3", "1/1", "1/5", "4/1", "4/10", "2/1", "2/10", "110/100", "110/500", "4/3", "5/8" };
@@ -174,7 +156,7 @@ public class MapTests
     public void TitlesListEveryRowWithItsLockAndTheSharedProgress()
     {
         using var server = new TestServer();
-        using var p = Open(server, "Panel_AwardName", Saved("WG_0", "1", "CurProcessWG", "3/6"));
+        using var p = Open(server, "Panel_AwardName", Player.SavedData("WG_0", "1", "CurProcessWG", "3/6"));
         string[] titles = { "数独新手", "数独学徒", "数独能手", "数独高手", "数独专家", "数独大师" };
         for (int i = 0; i < titles.Length; i++)
         {
@@ -191,7 +173,7 @@ public class MapTests
     public void TheModeListShowsProgressAndServerLimitsAndGoldUnlocksMoreLevels()
     {
         using var server = new TestServer();
-        using (var p = new Player(server.Address, "map-modes", Saved("4_1", "2")).Start())
+        using (var p = new Player(server.Address, "map-modes", Player.SavedData("4_1", "2")).Start())
         {
             // Key G (a developer aid) saves 49 levels of 9_5: the 50th is the last below the limit.
             p.Do("key G", "send UIController StartGame 9_5");
@@ -231,7 +213,7 @@ public class MapTests
     public void NearTheEndTheMapShowsPlatesUpToLevel300AndTheirModes()
     {
         using var server = new TestServer();
-        using var p = Open(server, "Panel_PassLevel", Saved("HadPassLevels", "295"));
+        using var p = Open(server, "Panel_PassLevel", Player.SavedData("HadPassLevels", "295"));
         Assert.Equal("289", p.Text(Plate(0) + "/text_levelNum"));
         Assert.Equal("302", p.Text(Plate(13) + "/text_levelNum"));
         Assert.DoesNotContain("clickPlateBtn", p.Show(Plate(12)));

@@ -16,8 +16,7 @@ public class MenuTests
         return !reply.Contains("not active") && !reply.Contains("not on screen") && !reply.Contains("no object");
     }
 
-    // How many of the siblings named so are on screen. Long lists are counted one by one: a reply of 4 KB or more
-    // can stall the harness's reader (StreamReader.Read keeps reading after a full buffer).
+    // How many of the siblings named so are on screen.
     static int Rows(Player player, string path)
     {
         int n = 0;

@@ -44,23 +44,13 @@ public class OnlineListTests
         player.Do("click UIDialog/dialog/btn_ok", "send Canvas_Main_New/UIPanel_PrivacyPolicy ConfirmPolicy");
     }
 
-    static string Board(Player player, string board, int n)
-    {
-        var cells = Enumerable.Repeat('0', n * n).ToArray();
-        foreach (Match m in Regex.Matches(player.Show("Canvas_Main_Game/" + board), @"Cell_(\d+)/text_value: ""(\d)"""))
-        {
-            cells[int.Parse(m.Groups[1].Value)] = m.Groups[2].Value[0];
-        }
-        return new string(cells);
-    }
-
-    static void Fill(Player player, string board, string exam, string solution)
+    static void Fill(Player player, string exam, string solution)
     {
         for (int i = 0; i < exam.Length; i++)
         {
             if (exam[i] == '0')
             {
-                player.Do("click Canvas_Main_Game/" + board + "/Cell_" + i, "click Canvas_Main_Game/UIKeyBoard/gridlayout/Key_" + solution[i]);
+                player.Do("click Canvas_Main_Game/ch4x4/Cell_" + i, "click Canvas_Main_Game/UIKeyBoard/gridlayout/Key_" + solution[i]);
             }
         }
         player.WaitFor("Panel_Accounts", "Canvas_Main_Game");
@@ -82,11 +72,11 @@ public class OnlineListTests
         Assert.Equal("未完成", player.Text(Row + "[0]/txt_isComplete"));
 
         player.Do("wait 0.5", "click " + Row + "[0]/btn_start", "wait 1");
-        string exam = Board(player, "ch4x4", 4);
+        string exam = player.Board("ch4x4");
         Assert.Equal(GameCore.Instance.CreateRandomMap(Code(1), 0), exam);
         Assert.Null(player.Text("UIDialog/loading/text_loading"));
         player.Do("wait 5");
-        Fill(player, "ch4x4", exam, GameCore.Solve(exam));
+        Fill(player, exam, GameCore.Solve(exam));
         string time = player.Text("Canvas_Main_Game/Panel_Accounts/text_time");
         Assert.Equal("整点挑战", player.Text("Canvas_Main_Game/Panel_Accounts/text_progerss"));
 
@@ -108,12 +98,7 @@ public class OnlineListTests
     public void SearchStartsAPlayedLevelOrAChallengeByItsNumber()
     {
         using var server = new TestServer();
-        using var player = new Player(server.Address).Start();
-        var level = Levels.Get("4_1_1");
-        player.Do("send UIController StartGame 4_1", "key Escape");
-        Fill(player, "ch4x4", level.exam, level.result);
-        player.Do("send UIController BackMainUI");
-
+        using var player = new Player(server.Address, null, Player.SavedData("4_1", "1")).Start();
         ThroughGate(player, "DisplaySeek");
         string Find(string mode, string text)
         {
@@ -130,16 +115,16 @@ public class OnlineListTests
         Assert.Equal("没有找到这一关", Find("tr_level/6_1", "1"));
         Assert.Null(Find("tr_level/4_1", "2"));
         Assert.Equal("2/5", player.Text("Canvas_Main_Game/top/text_progress"));
-        Assert.Equal(Levels.Get("4_1_2").exam, Board(player, "ch4x4", 4));
+        Assert.Equal(Levels.Get("4_1_2").exam, player.Board("ch4x4"));
 
         player.Do("send UIController BackMainUI", "send UIController DisplaySeek");
         Assert.Equal("没有找到这一关", Find("tr_mode/Toggle_Online", "#9")); // #9 is a 9x9 challenge
         player.Do("type " + Search + "/input_sort #2", "click " + Search + "/btn_search");
         player.WaitFor("Cell_", "Canvas_Main_Game/ch4x4");
-        string exam = Board(player, "ch4x4", 4);
+        string exam = player.Board("ch4x4");
         Assert.Equal(GameCore.Instance.CreateRandomMap(Code(2), 0), exam);
         // The finish goes to challenge #2, found by its code (the game posts a stale challenge number).
-        Fill(player, "ch4x4", exam, GameCore.Solve(exam));
+        Fill(player, exam, GameCore.Solve(exam));
         player.Do("send UIController BackMainUI", "send UIController DisplayZhengdian", "click Canvas_Main_New/Panel_UI_Zd/btn_type0");
         player.WaitFor("完成人数：1", Row + "[1]");
         Assert.Equal("完成人数：0", player.Text(Row + "[0]/txt_FinishNums"));
