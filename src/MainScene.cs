@@ -69,6 +69,7 @@ public static class MainScene
         pass.levelListView = ListView(pass.transform, "levelListView", "Plate");
         pass.platePre = Swap(pass.platePre, pass.levelListView.itemPrefab);
         LevelPlateItem plate = pass.platePre.AddComponent<LevelPlateItem>();
+        ButtonImage(plate.clickPlateBtn);
         plate.plateSprites = Sprites("plate", 3);
         plate.starSprites = Sprites("star", 2);
         Stars(plate.starPaTrans);
@@ -143,6 +144,8 @@ public static class MainScene
 
         UIPanel_MainSeting settings = Panel<UIPanel_MainSeting>("Panel_MainSeting", window);
         settings.toggle_sound = Add<HUIToggle>("toggle_sound", settings.transform);
+        // The language button's label names the current language.
+        Add<Text>("Text", settings.button_lang.transform);
         // The WeChat button binds the account.
         settings.button_wechat.AddComponent<Button>().onClick.AddListener(uiController.DisplayWeiXinLogin);
     }
@@ -221,6 +224,7 @@ public static class MainScene
         keyboard.tipsColor = new Color[] { new Color(1f, 0.9f, 0.5f), Color.black, Color.gray };
         keyboard.keyFlagColor_dark = Color.gray;
         keyboard.keyFlagColor_light = Color.red;
+        ButtonImage(keyboard.btn_flag);
         gm.uikeyboard = keyboard;
 
         // The top bar is hidden in versus, where the versus bar, holding both progress sliders, shows.
@@ -261,9 +265,10 @@ public static class MainScene
         window.newNetService = net;
         Help(window);
         UIPanelDuizhanRank lobby = Panel<UIPanelDuizhanRank>("Panel_RankPass", window, true);
-        // The window's search button is the lobby's "Button_Match".
+        // The window's search button is the lobby's "Button_Match"; both set its label.
         window.btnSearchPlayer.name = "Button_Match";
         window.btnSearchPlayer.transform.SetParent(lobby.transform, false);
+        Add<Text>("Text", window.btnSearchPlayer.transform);
         lobby.iamges = new Animator[] { Add<Animator>("Effect", lobby.transform, false) };
         lobby.listview = RankList(lobby.transform);
 
@@ -304,7 +309,7 @@ public static class MainScene
     private static void Help(HWindowBase window)
     {
         UIPanelHelp help = Panel<UIPanelHelp>("Panel_Help", window);
-        help.content = Swap(help.content, help.sr.content);
+        help.content = Swap(help.content, Content(help.sr));
         Prefab(help.TextObj, "HelpText").AddComponent<Text>();
     }
 
@@ -337,10 +342,27 @@ public static class MainScene
     private static UIListView ListView(Transform parent, string name, string itemName)
     {
         UIListView list = Add<UIListView>(name, parent);
-        list.contentRect = Swap(list.contentRect, list.scrollRect.content);
+        list.contentRect = Swap(list.contentRect, Content(list.scrollRect));
         list.contentRect.gameObject.AddComponent<VerticalLayoutGroup>();
         Prefab(list.itemPrefab, itemName);
         return list;
+    }
+
+    /// <summary>
+    /// The scroll view's "Content", the rect it scrolls.
+    /// </summary>
+    private static RectTransform Content(ScrollRect scroll)
+    {
+        scroll.content = Add<RectTransform>("Content", scroll.transform);
+        return scroll.content;
+    }
+
+    /// <summary>
+    /// A button drawn by an Image on its own object, its targetGraphic.
+    /// </summary>
+    private static void ButtonImage(Button button)
+    {
+        button.targetGraphic = button.gameObject.AddComponent<Image>();
     }
 
     private static UIListView RankList(Transform panel)

@@ -519,17 +519,7 @@ namespace UnityEngine
                 if (current is Object o ? !Object.IsNull(o) : current != null) continue;
                 var child = NewChild(c.m_GameObject.m_Transform, f.Name);
                 if (f.FieldType == typeof(GameObject)) { f.SetValue(c, child); continue; }
-                Component value = typeof(Transform).IsAssignableFrom(f.FieldType) ? child.m_Transform : child.AddComponent(f.FieldType);
-                if (value is UI.Button button)
-                {
-                    button.targetGraphic = child.AddComponent<UI.Image>();
-                    NewChild(child.m_Transform, "Text").AddComponent<UI.Text>();
-                }
-                else if (value is UI.ScrollRect scroll)
-                {
-                    scroll.content = (RectTransform)NewChild(child.m_Transform, "Content").m_Transform;
-                }
-                f.SetValue(c, value);
+                f.SetValue(c, typeof(Transform).IsAssignableFrom(f.FieldType) ? child.m_Transform : child.AddComponent(f.FieldType));
             }
         }
 
