@@ -35,31 +35,6 @@ public class VersusTests
         b.Do("wait 3.2");
     }
 
-    static string Cells(Player p)
-    {
-        char[] cells = Enumerable.Repeat('0', 81).ToArray();
-        foreach (Match m in Regex.Matches(p.Show(Board), @"Cell_(\d+)/text_value: ""(\d)"""))
-            cells[int.Parse(m.Groups[1].Value)] = m.Groups[2].Value[0];
-        return new string(cells);
-    }
-
-    static bool Solve(char[] g)
-    {
-        int i = System.Array.IndexOf(g, '0');
-        if (i < 0) return true;
-        for (char d = '1'; d <= '9'; d++)
-        {
-            bool free = true;
-            for (int k = 0; k < 9 && free; k++)
-                free = g[i / 9 * 9 + k] != d && g[k * 9 + i % 9] != d && g[(i / 27 * 3 + k / 3) * 9 + i % 9 / 3 * 3 + k % 3] != d;
-            if (!free) continue;
-            g[i] = d;
-            if (Solve(g)) return true;
-        }
-        g[i] = '0';
-        return false;
-    }
-
     static void Put(Player p, int cell, char digit) => p.Do($"click {Board}/Cell_{cell}", "click Canvas_Main_Game/UIKeyBoard/gridlayout/Key_" + digit);
 
     [Fact]
@@ -70,10 +45,8 @@ public class VersusTests
         using var a = new Player(server.Address).Start();
         using var b = new Player(server.Address).Start();
         Match(a, b);
-        string exam = Cells(a);
-        Assert.Equal(exam, Cells(b));
-        char[] result = exam.ToCharArray();
-        Assert.True(Solve(result));
+        string exam = a.Board("ch9x9"), result = GameCore.Solve(exam);
+        Assert.Equal(exam, b.Board("ch9x9"));
         int[] blanks = Enumerable.Range(0, 81).Where(i => exam[i] == '0').ToArray();
 
         // The 3-2-1 countdown locks input; then the clock runs.
