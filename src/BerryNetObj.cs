@@ -22,58 +22,22 @@ public class BerryNetObj : MonoBehaviour
     /// </summary>
     public void HttpPostBytes(string url, Action<byte[]> onResponse, Action<string> onError, Func<object> getParams)
     {
-        StartCoroutine(berryNet.OnPostBytes(url, (WWW www) =>
-        {
-            if (onResponse != null)
-            {
-                onResponse(www.bytes);
-            }
-        }, (string error) =>
-        {
-            if (onError != null)
-            {
-                onError(error);
-            }
-        }, () => GetBody(getParams)));
+        StartCoroutine(berryNet.OnPostBytes(url, (WWW www) => onResponse(www.bytes), onError, () => GetBody(getParams)));
     }
 
     public void HttpGetBytes(string url, Action<byte[]> onResponse, Action<string> onError)
     {
-        StartCoroutine(berryNet.OnGetBytes(url, (WWW www) =>
-        {
-            if (onResponse != null)
-            {
-                onResponse(www.bytes);
-            }
-        }, (string error) =>
-        {
-            if (onError != null)
-            {
-                onError(error);
-            }
-        }));
+        StartCoroutine(berryNet.OnGetBytes(url, (WWW www) => onResponse(www.bytes), onError));
     }
 
     public void HttpGet(string url, Action<string> onResponse, Action<string> onError)
     {
-        StartCoroutine(berryNet.OnGet(url, (string text) =>
-        {
-            if (onResponse != null)
-            {
-                onResponse(text);
-            }
-        }, (string error) =>
-        {
-            if (onError != null)
-            {
-                onError(error);
-            }
-        }));
+        StartCoroutine(berryNet.OnGet(url, onResponse, onError));
     }
 
     private static byte[] GetBody(Func<object> getParams)
     {
-        object param = getParams == null ? null : getParams();
+        object param = getParams();
         MessageData message = param as MessageData;
         if (message == null)
         {

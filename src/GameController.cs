@@ -217,7 +217,7 @@ public class GameController : MonoBehaviour
         {
             return false;
         }
-        bool correct = result.Length > item.index && value == string.Empty + result[item.index];
+        bool correct = value == GetResultValue(item.index);
         inputCount++;
         if (!correct)
         {
@@ -231,20 +231,17 @@ public class GameController : MonoBehaviour
             SetGaming();
         }
 
-        bool complete = !isComplete && CheckComplete();
-        if (complete)
-        {
-            isComplete = true;
-        }
+        // CanInput refuses input once complete, so this is the first completion.
+        isComplete = CheckComplete();
         if (OnValueInput != null)
         {
             OnValueInput(item.index, value);
         }
         if (OnOperateion != null)
         {
-            OnOperateion(new OperationStep(step.index, step.value, step.isFlag));
+            OnOperateion(step);
         }
-        if (complete && onGameComplete != null)
+        if (isComplete && onGameComplete != null)
         {
             onGameComplete();
         }
@@ -257,10 +254,7 @@ public class GameController : MonoBehaviour
         {
             return false;
         }
-        if (!item.ToggleFlag(int.Parse(value)))
-        {
-            return false;
-        }
+        item.ToggleFlag(int.Parse(value));
         OperationStep step = new OperationStep(item.index, value, true);
         steps.Add(step);
         if (byPlayer)
@@ -269,7 +263,7 @@ public class GameController : MonoBehaviour
         }
         if (OnOperateion != null)
         {
-            OnOperateion(new OperationStep(step.index, step.value, step.isFlag));
+            OnOperateion(step);
         }
         return true;
     }
@@ -316,12 +310,7 @@ public class GameController : MonoBehaviour
     /// </summary>
     public List<OperationStep> GetCurrentProgress()
     {
-        List<OperationStep> list = new List<OperationStep>();
-        for (int i = 0; i < steps.Count; i++)
-        {
-            list.Add(new OperationStep(steps[i].index, steps[i].value, steps[i].isFlag));
-        }
-        return list;
+        return new List<OperationStep>(steps);
     }
 
     /// <summary>

@@ -100,11 +100,11 @@ public class TableFileReader
 
     private static bool IsValueCell(Type type)
     {
-        return type.IsPrimitive || type.IsEnum || type == typeof(decimal);
+        return type.IsPrimitive;
     }
 
     /// <summary>
-    /// Numbers and bools; an empty cell gives the type's default (0 / false).
+    /// Numbers; an empty cell gives 0.
     /// </summary>
     private object ConvertValue(string cell, Type type, string tableName, int row)
     {
@@ -115,14 +115,6 @@ public class TableFileReader
         }
         try
         {
-            if (type == typeof(bool))
-            {
-                return value == "1" || value.Equals("true", StringComparison.OrdinalIgnoreCase);
-            }
-            if (type.IsEnum)
-            {
-                return Enum.Parse(type, value, true);
-            }
             return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
         }
         catch (Exception e)

@@ -20,14 +20,8 @@ public class UIDialog : MonoBehaviour
     void Awake()
     {
         Instance = this;
-        if (dialog != null)
-        {
-            dialog.SetActive(false);
-        }
-        if (loading != null)
-        {
-            loading.SetActive(false);
-        }
+        dialog.SetActive(false);
+        loading.SetActive(false);
     }
 
     /// <summary>

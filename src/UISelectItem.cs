@@ -95,17 +95,12 @@ public class UISelectItem : MonoBehaviour, IPointerClickHandler
     }
 
     /// <summary>
-    /// Toggles the pencil mark of digit (1..grid size); returns false when digit is out of range.
+    /// Toggles the pencil mark of digit (1..grid size).
     /// </summary>
-    public bool ToggleFlag(int digit)
+    public void ToggleFlag(int digit)
     {
-        if (digit < 1 || digit > flags.Length)
-        {
-            return false;
-        }
         flags[digit - 1] = flags[digit - 1] == string.Empty ? string.Empty + digit : string.Empty;
         Refresh();
-        return true;
     }
 
     public void SetSelect(bool select)
