@@ -64,7 +64,6 @@ static class Program
     static void ReportExceptions()
     {
         var all = StandIn.Exceptions;
-        if (s_Reported > all.Count) s_Reported = 0;
         for (; s_Reported < all.Count; s_Reported++)
             Say("exception: " + all[s_Reported].GetType().Name + ": " + Escape(all[s_Reported].Message));
     }
@@ -73,7 +72,6 @@ static class Program
     static void ReportNativeCalls()
     {
         var all = StandIn.NativeCalls;
-        if (s_NativeReported > all.Count) s_NativeReported = 0;
         for (; s_NativeReported < all.Count; s_NativeReported++)
             Say("native: " + Escape(all[s_NativeReported]));
     }

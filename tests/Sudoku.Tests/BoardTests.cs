@@ -13,18 +13,11 @@ public class BoardTests
     {
         var p = new Player(server.Address).Start();
         p.Do("send UIController " + mode);
-        CloseGuide(p);
+        p.CloseGuide();
         return p;
     }
 
-    static void CloseGuide(Player p)
-    {
-        if (!p.Show("Canvas_GUIDE").Contains("not active")) p.Do("key Escape");
-    }
-
     static string T(Player p, string path) => p.Text(G + path);
-
-    static void Put(Player p, string board, int cell, char digit) => p.Do($"click {G}{board}/Cell_{cell}", Key + digit);
 
     static int Seconds(Player p) => int.Parse(Regex.Match(T(p, "top/text_time"), @"(\d+)\]").Groups[1].Value);
 
@@ -35,18 +28,18 @@ public class BoardTests
         using var p = Start(server, "StartGame 4_1");
         var (exam, result) = Levels.Get("4_1_1");
         Assert.Equal(exam, p.Board("ch4x4"));
-        Put(p, "ch4x4", 0, '2');
-        Put(p, "ch4x4", 3, '1');
+        p.Put("ch4x4", 0, '2');
+        p.Put("ch4x4", 3, '1');
         Assert.Equal(("4", "1"), (T(p, "ch4x4/Cell_0/text_value"), T(p, "ch4x4/Cell_3/text_value")));
-        Put(p, "ch4x4", 3, result[3]);
-        Put(p, "ch4x4", 3, '1');
+        p.Put("ch4x4", 3, result[3]);
+        p.Put("ch4x4", 3, '1');
         Assert.Equal(result[3].ToString(), T(p, "ch4x4/Cell_3/text_value"));
         p.Do("wait 3");
         string shown = p.Solve("ch4x4", "4_1_1");
         Assert.Contains("text_progerss: \"1/5\"", shown);
         Assert.Matches("text_time: \"00:0[34]\"", shown);
         p.Do("key Escape", "send UIController StartGame 4_1");
-        CloseGuide(p);
+        p.CloseGuide();
         Assert.Equal("2/5", T(p, "top/text_progress"));
     }
 
@@ -66,14 +59,14 @@ public class BoardTests
     {
         using var server = new TestServer();
         using var p = Start(server, "StartGame 4_1");
-        Put(p, "ch4x4", 3, '3');
-        Put(p, "ch4x4", 7, '2');
+        p.Put("ch4x4", 3, '3');
+        p.Put("ch4x4", 7, '2');
         p.Do($"click {G}ch4x4/Cell_8", Flag, Key + "4", "wait 4");
         int left = Seconds(p);
         p.Do("send UIController BackMainUI", "wait 2");
         Assert.Contains("not active", p.Show("Canvas_Main_Game"));
         p.Do("send UIController StartGame 4_1");
-        CloseGuide(p);
+        p.CloseGuide();
         p.Do("wait 2.5");
         Assert.Equal("4123324204320004", p.Board("ch4x4"));
         Assert.Equal("4", T(p, "ch4x4/Cell_8/text_flag"));
@@ -89,7 +82,7 @@ public class BoardTests
         {
             string map = p.Board(board), solved = GameCore.Solve(map);
             int blank = map.IndexOf('0');
-            Put(p, board, blank, solved[blank]);
+            p.Put(board, blank, solved[blank]);
             Assert.Equal(solved[blank].ToString(), T(p, $"{board}/Cell_{blank}/text_value"));
             p.Do("send UIController BackMainUI", "send UIController ZhengDian 0");
         }
@@ -111,7 +104,7 @@ public class BoardTests
     {
         using var server = new TestServer();
         using var p = Start(server, "StartGame 4_1");
-        Put(p, "ch4x4", 3, '3');
+        p.Put("ch4x4", 3, '3');
         p.Do("wait 2", "key Escape");
         int paused = Seconds(p);
         p.Do("wait 2", "key Escape");
@@ -120,7 +113,7 @@ public class BoardTests
         p.Do("send GameMain CanclePause", $"send {G}Panel_Pause Shut", "wait 2.5");
         Assert.InRange(Seconds(p), paused + 2, paused + 3);
         p.Do("key Escape", "send GameMain Restart", $"send {G}Panel_Pause Shut");
-        CloseGuide(p);
+        p.CloseGuide();
         p.Do("wait 1.5");
         Assert.Equal((null, 1), (T(p, "ch4x4/Cell_3/text_value"), Seconds(p)));
     }
@@ -129,8 +122,9 @@ public class BoardTests
     public void TheTipKeyOfAnHourly9x9BoardMarksTheDigitsACellCannotTakeAndOfARankedLevelAllButItsDigit()
     {
         using var server = new TestServer();
-        using var p = Start(server, "DisplayZhengdian");
-        p.Do("click UIDialog/dialog/btn_ok", "send Canvas_Main_New/UIPanel_PrivacyPolicy ConfirmPolicy", "click Canvas_Main_New/Panel_UI_Zd/btn_type2");
+        using var p = new Player(server.Address).Start();
+        p.ThroughGate("DisplayZhengdian");
+        p.Do("click Canvas_Main_New/Panel_UI_Zd/btn_type2");
         const string first = "Canvas_Main/Panel_zhngdianlist/listview/scrollRect/Content/ChallengeRow(Clone)[0]";
         p.WaitFor("#7 ", first + "/txt_levelID");
         p.Do("wait 0.1", "click " + first + "/btn_start", "wait 1");

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -23,6 +24,28 @@ public sealed class TestServer : IDisposable
 
     /// <summary>The address setting that points the game at this server.</summary>
     public string Address => "127.0.0.1:" + Server.HttpPort + ":" + Server.SocketPort;
+
+    /// <summary>Another phone's request, as the game sends it; the reply as a message.</summary>
+    public MessageData Post(string key, params object[] fields)
+    {
+        var md = new MessageData();
+        foreach (object f in fields)
+        {
+            if (f is int i) md.AddInt(i); else md.AddString((string)f);
+        }
+        using var http = new HttpClient();
+        string url = "http://127.0.0.1:" + Server.HttpPort + "/VersuServer/num/" + key + ".action";
+        HttpResponseMessage reply = http.PostAsync(url, new ByteArrayContent(md.ToDataBytes())).Result.EnsureSuccessStatusCode();
+        return MessageData.CreateMessage(reply.Content.ReadAsByteArrayAsync().Result);
+    }
+
+    /// <summary>Another phone logs in with that device id; returns its uid.</summary>
+    public int Login(string device)
+    {
+        var user = new UserInfo();
+        Post("login", device).Pakcet2Object(user);
+        return user.uid;
+    }
 
     public void Dispose()
     {
@@ -209,13 +232,44 @@ public sealed class Player : IDisposable
             return log.ToString();
     }
 
-    /// <summary>Solves the shown ranked level of numlevel with that header on that board by tapping each blank cell and its digit.</summary>
+    /// <summary>Opens a gated feature the first time: the policy dialog, then consent.</summary>
+    public void ThroughGate(string display)
+    {
+        Do("send UIController " + display);
+        Assert.Contains("隐私策略", Text("UIDialog/dialog/text_message"));
+        Consent();
+    }
+
+    /// <summary>Accepts the privacy policy that the dialog asks for; returns what that printed.</summary>
+    public string Consent()
+    {
+        Do("click UIDialog/dialog/btn_ok");
+        return Do("send Canvas_Main_New/UIPanel_PrivacyPolicy ConfirmPolicy");
+    }
+
+    /// <summary>Closes the first-play guide if it is shown.</summary>
+    public void CloseGuide()
+    {
+        if (!Show("Canvas_GUIDE").Contains("not active")) Do("key Escape");
+    }
+
+    /// <summary>Taps a cell of a board of the game window, then a key.</summary>
+    public void Put(string board, int cell, char key) =>
+        Do("click Canvas_Main_Game/" + board + "/Cell_" + cell, "click Canvas_Main_Game/UIKeyBoard/gridlayout/Key_" + key);
+
+    /// <summary>Solves the shown ranked level of numlevel with that header on that board; returns the result panel.</summary>
     public string Solve(string board, string level)
     {
         var (exam, result) = Levels.Get(level);
+        return Solve(board, exam, result);
+    }
+
+    /// <summary>Puts the solution's digit into each blank cell of the puzzle; returns the result panel.</summary>
+    public string Solve(string board, string exam, string result)
+    {
         for (int i = 0; i < exam.Length; i++)
             if (exam[i] == '0')
-                Do("click Canvas_Main_Game/" + board + "/Cell_" + i, "click Canvas_Main_Game/UIKeyBoard/gridlayout/Key_" + result[i]);
+                Put(board, i, result[i]);
         return Show("Canvas_Main_Game/Panel_Accounts");
     }
 

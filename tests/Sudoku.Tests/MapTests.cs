@@ -28,7 +28,7 @@ public class MapTests
     {
         if (row != null) p.Do("click " + Rows + row + "/selfBtn");
         p.Do("send " + Popup + " EnterGame", "wait 0.1");
-        if (!p.Show("Canvas_GUIDE").Contains("not active")) p.Do("key Escape");
+        p.CloseGuide();
         return p.Solve(board, level);
     }
 

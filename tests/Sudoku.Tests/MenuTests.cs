@@ -27,11 +27,6 @@ public class MenuTests
         return n;
     }
 
-    static void Consent(Player player, string gate)
-    {
-        player.Do("send UIController " + gate, "click UIDialog/dialog/btn_ok", "send " + Policy + " ConfirmPolicy");
-    }
-
     [Fact]
     public void EachGateAsksUntilThePolicyIsAcceptedThenOpensItsFeature()
     {
@@ -55,7 +50,7 @@ public class MenuTests
         Assert.False(Shown(player, Policy));
         Assert.False(Shown(player, "Canvas_Main/Panel_feedback"));
 
-        Consent(player, "DisplayFeedBack");
+        player.ThroughGate("DisplayFeedBack");
         Assert.False(Shown(player, Policy));
         Assert.True(Shown(player, "Canvas_Main/Panel_feedback"));
         player.Do("send UIController DisplaySeek");
@@ -81,7 +76,7 @@ public class MenuTests
         Assert.False(Shown(player, help));
 
         // The versus rules open over the versus lobby, and the back key closes them first.
-        Consent(player, "DisplayDuiZhan");
+        player.ThroughGate("DisplayDuiZhan");
         player.Do("send UIController ShuduDUIZHAN Canvas_Online", "key Escape");
         Assert.False(Shown(player, "Canvas_Online/Panel_Help"));
         Assert.True(Shown(player, "Canvas_Online/Panel_RankPass/Button_Match"));
@@ -103,14 +98,7 @@ public class MenuTests
         player.Do("send UIController BackMainUI", "send UIController StartGame 4_1");
         Assert.True(Shown(player, "Canvas_GUIDE"));
         player.Do("key Escape");
-        var (exam, result) = Levels.Get("4_1_1");
-        for (int i = 0; i < exam.Length; i++)
-        {
-            if (exam[i] == '0')
-            {
-                player.Do("click Canvas_Main_Game/ch4x4/Cell_" + i, "click Canvas_Main_Game/UIKeyBoard/gridlayout/Key_" + result[i]);
-            }
-        }
+        player.Solve("ch4x4", "4_1_1");
         Assert.True(Shown(player, "Canvas_Main_Game/Panel_Accounts"));
         player.Do("send Canvas_Main_Game/Panel_Accounts NextLevel", "wait 1");
         Assert.False(Shown(player, "Canvas_GUIDE"));
@@ -125,15 +113,16 @@ public class MenuTests
         using var player = new Player(server.Address).Start();
         const string list = "Canvas_Main_New/Panel_wwcdyx";
         const string row = list + "/listView/scrollRect/Content/UnfinishedRow(Clone)";
-        Consent(player, "DisplayZhengdian");
+        player.ThroughGate("DisplayZhengdian");
         player.Do("click Canvas_Main_New/Panel_UI_Zd/btn_type0");
         const string first = "Canvas_Main/Panel_zhngdianlist/listview/scrollRect/Content/ChallengeRow(Clone)[0]";
         player.WaitFor("#1 ", first + "/txt_levelID");
         // A row's buttons are wired in its Start, a frame after it appears.
         player.Do("wait 0.1", "click " + first + "/btn_start", "wait 1");
-        string board = player.Show("Canvas_Main_Game/ch4x4");
-        string cell = "Canvas_Main_Game/ch4x4/Cell_" + Enumerable.Range(0, 16).First(i => !board.Contains("/Cell_" + i + "/"));
-        player.Do("click " + cell, "click Canvas_Main_Game/UIKeyBoard/gridlayout/Key_1", "wait 3", "send UIController BackMainUI");
+        int blank = player.Board("ch4x4").IndexOf('0');
+        string cell = "Canvas_Main_Game/ch4x4/Cell_" + blank;
+        player.Put("ch4x4", blank, '1');
+        player.Do("wait 3", "send UIController BackMainUI");
         // Another round starts on its own board and clock, and leaving it unplayed saves nothing.
         player.Do("click Canvas_Main_New/Panel_UI_Zd/btn_type0");
         player.WaitFor("#2 ", first.Replace("[0]", "[1]") + "/txt_levelID");
@@ -141,8 +130,9 @@ public class MenuTests
         Assert.Equal(" [00:01]", player.Text(Time));
         player.Do("send UIController BackMainUI");
         // A ranked game left unfinished is not listed here.
-        player.Do("send UIController StartGame 4_1", "key Escape", "click Canvas_Main_Game/ch4x4/Cell_3",
-            "click Canvas_Main_Game/UIKeyBoard/gridlayout/Key_3", "send UIController BackMainUI");
+        player.Do("send UIController StartGame 4_1", "key Escape");
+        player.Put("ch4x4", 3, '3');
+        player.Do("send UIController BackMainUI");
 
         player.Do("send Canvas_Main_New OpenChildPanel Panel_wwcdyx");
         Assert.Equal(1, Rows(player, row));

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Net.Http;
 using System.Text.RegularExpressions;
 using GameServer;
 using Xunit;
@@ -16,46 +15,6 @@ public class OnlineListTests
 
     static int Code(int nid) => 20000 + nid * 1117;
 
-    // Another user's request, as the game sends it.
-    static MessageData Post(TestServer server, string key, params object[] fields)
-    {
-        var md = new MessageData();
-        foreach (object f in fields)
-        {
-            if (f is int i) md.AddInt(i); else md.AddString((string)f);
-        }
-        using var http = new HttpClient();
-        string url = "http://127.0.0.1:" + server.Server.HttpPort + "/VersuServer/num/" + key + ".action";
-        return MessageData.CreateMessage(http.PostAsync(url, new ByteArrayContent(md.ToDataBytes())).Result.Content.ReadAsByteArrayAsync().Result);
-    }
-
-    static int Login(TestServer server, string device)
-    {
-        var user = new UserInfo();
-        Post(server, "login", device).Pakcet2Object(user);
-        return user.uid;
-    }
-
-    // Opens a gated feature the first time: the policy dialog, then consent.
-    static void ThroughGate(Player player, string display)
-    {
-        player.Do("send UIController " + display);
-        Assert.Contains("隐私策略", player.Text("UIDialog/dialog/text_message"));
-        player.Do("click UIDialog/dialog/btn_ok", "send Canvas_Main_New/UIPanel_PrivacyPolicy ConfirmPolicy");
-    }
-
-    static void Fill(Player player, string exam, string solution)
-    {
-        for (int i = 0; i < exam.Length; i++)
-        {
-            if (exam[i] == '0')
-            {
-                player.Do("click Canvas_Main_Game/ch4x4/Cell_" + i, "click Canvas_Main_Game/UIKeyBoard/gridlayout/Key_" + solution[i]);
-            }
-        }
-        player.WaitFor("Panel_Accounts", "Canvas_Main_Game");
-    }
-
     [Fact]
     public void AFinishedHourlyChallengeShowsThePlayerAmongItsResults()
     {
@@ -63,9 +22,9 @@ public class OnlineListTests
         using var player = new Player(server.Address).Start();
         for (int i = 1; i <= 3; i++)
         {
-            Post(server, "Wholechalleing", Login(server, "other" + i), i, Code(1), 0, "", 1);
+            server.Post("Wholechalleing", server.Login("other" + i), i, Code(1), 0, "", 1);
         }
-        ThroughGate(player, "DisplayZhengdian");
+        player.ThroughGate("DisplayZhengdian");
         player.Do("click Canvas_Main_New/Panel_UI_Zd/btn_type0");
         player.WaitFor("#1   08:00场", Row + "[0]");
         Assert.Equal("完成人数：3", player.Text(Row + "[0]/txt_FinishNums"));
@@ -76,7 +35,8 @@ public class OnlineListTests
         Assert.Equal(GameCore.Instance.CreateRandomMap(Code(1), 0), exam);
         Assert.Null(player.Text("UIDialog/loading/text_loading"));
         player.Do("wait 5");
-        Fill(player, exam, GameCore.Solve(exam));
+        player.Solve("ch4x4", exam, GameCore.Solve(exam));
+        player.WaitFor("Panel_Accounts", "Canvas_Main_Game");
         string time = player.Text("Canvas_Main_Game/Panel_Accounts/text_time");
         Assert.Equal("整点挑战", player.Text("Canvas_Main_Game/Panel_Accounts/text_progerss"));
 
@@ -99,7 +59,7 @@ public class OnlineListTests
     {
         using var server = new TestServer();
         using var player = new Player(server.Address, null, Player.SavedData("4_1", "1")).Start();
-        ThroughGate(player, "DisplaySeek");
+        player.ThroughGate("DisplaySeek");
         string Find(string mode, string text)
         {
             player.Do("click " + Search + "/" + mode, "type " + Search + "/input_sort " + text, "click " + Search + "/btn_search");
@@ -124,7 +84,8 @@ public class OnlineListTests
         string exam = player.Board("ch4x4");
         Assert.Equal(GameCore.Instance.CreateRandomMap(Code(2), 0), exam);
         // The finish goes to challenge #2, found by its code (the game posts a stale challenge number).
-        Fill(player, exam, GameCore.Solve(exam));
+        player.Solve("ch4x4", exam, GameCore.Solve(exam));
+        player.WaitFor("Panel_Accounts", "Canvas_Main_Game");
         player.Do("send UIController BackMainUI", "send UIController DisplayZhengdian", "click Canvas_Main_New/Panel_UI_Zd/btn_type0");
         player.WaitFor("完成人数：1", Row + "[1]");
         Assert.Equal("完成人数：0", player.Text(Row + "[0]/txt_FinishNums"));
@@ -133,18 +94,18 @@ public class OnlineListTests
     // The player (10001) is 12th everywhere: eleven others passed more levels, finished more challenges, won more.
     static void ElevenAhead(TestServer server)
     {
-        Post(server, "passLevelz", 10001, 1, 0, 3);
-        Post(server, "Wholechalleing", 10001, 60, Code(1), 0, "", 1);
-        Post(server, "saveWinGameData", 10001, -1);
+        server.Post("passLevelz", 10001, 1, 0, 3);
+        server.Post("Wholechalleing", 10001, 60, Code(1), 0, "", 1);
+        server.Post("saveWinGameData", 10001, -1);
         for (int i = 0; i < 11; i++)
         {
-            int uid = Login(server, "other" + i);
-            Post(server, "passLevelz", uid, 1, 0, 3);
-            Post(server, "passLevelz", uid, 2, 0, 3);
-            Post(server, "Wholechalleing", uid, 10 + i, Code(1), 0, "", 1);
-            Post(server, "Wholechalleing", uid, 10 + i, Code(2), 0, "", 2);
-            Post(server, "saveWinGameData", uid, -1);
-            Post(server, "saveWinGameData", uid, -1);
+            int uid = server.Login("other" + i);
+            server.Post("passLevelz", uid, 1, 0, 3);
+            server.Post("passLevelz", uid, 2, 0, 3);
+            server.Post("Wholechalleing", uid, 10 + i, Code(1), 0, "", 1);
+            server.Post("Wholechalleing", uid, 10 + i, Code(2), 0, "", 2);
+            server.Post("saveWinGameData", uid, -1);
+            server.Post("saveWinGameData", uid, -1);
         }
     }
 
@@ -175,7 +136,7 @@ public class OnlineListTests
         using var server = new TestServer();
         using var player = new Player(server.Address).Start();
         ElevenAhead(server);
-        ThroughGate(player, "DisplayRanking");
+        player.ThroughGate("DisplayRanking");
         // The player's own strip: levels cleared is not on the first page (a made-up rank), the others from MyRank and fixRank.
         string[] bottoms = { Me + " 0关", "第12名 " + Me + " 积分：5", "第12名 " + Me + " 胜场：1" };
         string[] tabs = { "Toggle_Level", "Toggle_Hourly", "Toggle_Versus" };
@@ -199,18 +160,18 @@ public class OnlineListTests
         using var server = new TestServer();
         using var player = new Player(server.Address).Start();
         // No match played: no rank and no reward.
-        ThroughGate(player, "DisplayDuiZhan");
+        player.ThroughGate("DisplayDuiZhan");
         player.Do("send Canvas_Online OpenChildPanel Panel_RankReward");
         player.WaitFor("暂无排名", Reward + "Text");
         Assert.Equal("暂无奖励", player.Text(Reward + "Text (1)"));
         player.Do("key Escape", "key Escape", "key Escape");
 
-        int other = Login(server, "other");
+        int other = server.Login("other");
         foreach (int uid in new[] { other, other, other, 10001, 10001 })
         {
-            Post(server, "saveWinGameData", uid, -1);
+            server.Post("saveWinGameData", uid, -1);
         }
-        Post(server, "saveFialedGameData", 10001, -1);
+        server.Post("saveFialedGameData", 10001, -1);
         player.Do("send UIController DisplayDuiZhan");
         player.WaitFor("第2名", "Canvas_Online/Panel_RankPass/text_bottom_rank");
         Assert.Equal("积分： 2", player.Text("Canvas_Online/Panel_RankPass/text_bottom_totalScore"));
@@ -225,7 +186,7 @@ public class OnlineListTests
     {
         using var server = new TestServer();
         using var player = new Player(server.Address).Start();
-        ThroughGate(player, "DisplayZhengdian");
+        player.ThroughGate("DisplayZhengdian");
         server.Dispose();
         void Fails(string command, string message, string closed)
         {

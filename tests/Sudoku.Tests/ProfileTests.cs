@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -32,13 +31,6 @@ public class ProfileTests
         return Dialog(p);
     }
 
-    // Accepts the privacy policy that a gated feature asks for first; returns what that printed.
-    static string Consent(Player p)
-    {
-        p.Do("click UIDialog/dialog/btn_ok");
-        return p.Do("send Canvas_Main_New/UIPanel_PrivacyPolicy ConfirmPolicy");
-    }
-
     // Lets time pass until the path shows the text; returns what the waits printed (native calls).
     static string Until(Player p, string text, string path)
     {
@@ -52,20 +44,6 @@ public class ProfileTests
     static string[] Rows(Player p, string list, string field) =>
         Regex.Matches(p.Show(list), field + ": \"([^\"]*)\"").Select(m => m.Groups[1].Value).ToArray();
 
-    // What another phone sends to the server.
-    static void Post(TestServer s, string key, params object[] values)
-    {
-        var md = new MessageData();
-        foreach (object v in values)
-        {
-            if (v is int i) md.AddInt(i);
-            else md.AddString((string)v);
-        }
-        using var http = new HttpClient();
-        http.PostAsync($"http://127.0.0.1:{s.Server.HttpPort}/VersuServer/num/{key}.action", new ByteArrayContent(md.ToDataBytes()))
-            .Result.EnsureSuccessStatusCode();
-    }
-
     static void OpenSettings(Player p)
     {
         p.Do("send Canvas_Main_New OpenChildPanel Panel_MainSeting");
@@ -73,9 +51,9 @@ public class ProfileTests
     }
 
     // Taps the settings' WeChat button; returns what the dialog then says.
-    static string Bind(Player p, bool asksConsent)
+    static string Bind(Player p)
     {
-        string log = p.Do($"click {Settings}/button_wechat") + (asksConsent ? Consent(p) : "");
+        string log = p.Do($"click {Settings}/button_wechat") + p.Consent();
         Until(p, "提示", "UIDialog");
         Assert.Contains("native: loginToWeiXin", log);
         return Dialog(p);
@@ -105,7 +83,7 @@ public class ProfileTests
     public void ANameThatAnotherUserHasIsRefusedAndTheOldOneStays()
     {
         using var server = new TestServer();
-        Post(server, "login", "other-phone");
+        server.Post("login", "other-phone");
         using var p = new Player(server.Address).Start();
         Assert.Equal("修改失败，请稍后再试", Rename(p, "玩家10001"));
         Assert.Equal("玩家10002", p.Text(Name));
@@ -145,7 +123,7 @@ public class ProfileTests
         using var server = new TestServer();
         using var p = new Player(server.Address).Start();
         p.Do("send UIController DisplayFeedBack");
-        Consent(p);
+        p.Consent();
         Until(p, "系统提示", Feed);
         p.Do($"type {Feed}/input ab", $"click {Feed}/submit");
         Assert.Equal("内容长度必须为3~450个字符", Dialog(p));
@@ -188,7 +166,7 @@ public class ProfileTests
         using var server = new TestServer();
         using var p = new Player(server.Address).Start();
         OpenSettings(p);
-        Assert.Equal("绑定成功！", Bind(p, true));
+        Assert.Equal("绑定成功！", Bind(p));
         p.Do($"click {Settings}/button_wechat");
         Assert.Equal("微信已绑定", Dialog(p));
     }
@@ -201,19 +179,17 @@ public class ProfileTests
         {
             Rename(a, "小明");
             OpenSettings(a);
-            Assert.Equal("绑定成功！", Bind(a, true));
+            Assert.Equal("绑定成功！", Bind(a));
         }
-        Post(server, "passLevelz", 10001, 1, 0, 1); // phone A passes map level 1: the first 4x4 level
+        server.Post("passLevelz", 10001, 1, 0, 1); // phone A passes map level 1: the first 4x4 level
         using var b = new Player(server.Address, "phone-b", weChat: "wx-ming").Start();
         OpenSettings(b);
-        Assert.Equal("数据同步成功！", Bind(b, true));
+        Assert.Equal("数据同步成功！", Bind(b));
         b.Do("send Canvas_Main_New OpenChildPanel Panel_Main");
         Assert.Equal("小明", b.Text(Name));
         // The 4x4 levels go on from the second.
         b.Do("send UIController StartGame 4_1");
-        string exam = Levels.Get("4_1_2").exam, board = b.Show("Canvas_Main_Game/ch4x4");
-        for (int i = 0; i < exam.Length; i++)
-            Assert.Equal(exam[i] != '0', board.Contains($"Cell_{i}/text_value: \"{exam[i]}\""));
+        Assert.Equal(Levels.Get("4_1_2").exam, b.Board("ch4x4"));
     }
 
     [Fact]

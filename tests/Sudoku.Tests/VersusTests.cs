@@ -18,7 +18,7 @@ public class VersusTests
     /// <summary>Opens the versus window the first time (the privacy consent comes first).</summary>
     static void Enter(Player p)
     {
-        p.Do("send UIController DisplayDuiZhan", "click UIDialog/dialog/btn_ok", "send Canvas_Main_New/UIPanel_PrivacyPolicy ConfirmPolicy");
+        p.ThroughGate("DisplayDuiZhan");
         p.WaitFor("开始匹配", Lobby + "Button_Match");
     }
 
@@ -35,8 +35,6 @@ public class VersusTests
         b.Do("wait 3.2");
     }
 
-    static void Put(Player p, int cell, char digit) => p.Do($"click {Board}/Cell_{cell}", "click Canvas_Main_Game/UIKeyBoard/gridlayout/Key_" + digit);
-
     [Fact]
     public void TwoPlayersRaceOnOneBoardAndTheResultsAreRanked()
     {
@@ -50,14 +48,14 @@ public class VersusTests
         int[] blanks = Enumerable.Range(0, 81).Where(i => exam[i] == '0').ToArray();
 
         // The 3-2-1 countdown locks input; then the clock runs.
-        Put(a, blanks[0], result[blanks[0]]);
+        a.Put("ch9x9", blanks[0], result[blanks[0]]);
         Assert.Null(a.Text($"{Board}/Cell_{blanks[0]}/text_value"));
         a.Do("wait 4");
         Assert.StartsWith("29:5", a.Text(Bar + "text_time"));
-        Put(a, blanks[0], result[blanks[0]]);
+        a.Put("ch9x9", blanks[0], result[blanks[0]]);
         b.WaitFor($"\"1/{blanks.Length}\"", Bar + "text_outherProgress");
 
-        foreach (int i in blanks.Skip(1)) Put(a, i, result[i]);
+        foreach (int i in blanks.Skip(1)) a.Put("ch9x9", i, result[i]);
         Assert.Equal("恭喜你，赢了！", a.Text(Finish + "text_tips1"));
         Assert.Equal($"完成{blanks.Length}格", a.Text(Finish + "text_self2"));
         b.WaitFor("很遗憾，输了", Finish + "text_tips1");
