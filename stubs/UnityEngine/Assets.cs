@@ -16,15 +16,14 @@ namespace UnityEngine
         static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-        public static Object Load(string path) => Load(path, typeof(Object));
 
         public static Object Load(string path, Type systemTypeInstance)
         {
             if (path == null) return null;
             Type t = systemTypeInstance;
-            if (t == typeof(TextAsset) || t == typeof(Object)) return LoadText(path);
+            if (t == typeof(TextAsset)) return LoadText(path);
             if (t == typeof(Sprite)) return Cached(path, t, () => new Sprite(LastSegment(path), 100, 100));
-            if (t == typeof(Texture2D) || t == typeof(Texture)) return Cached(path, typeof(Texture2D), () => new Texture2D(64, 64) { name = LastSegment(path) });
+            if (t == typeof(Texture2D)) return Cached(path, typeof(Texture2D), () => new Texture2D(64, 64) { name = LastSegment(path) });
             return null;
         }
 
@@ -60,15 +59,15 @@ namespace UnityEngine
         readonly byte[] m_Bytes;
         internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
 
-        public string text
-        {
-            get
-            {
-                using var reader = new StreamReader(new MemoryStream(m_Bytes), Encoding.UTF8, true);
-                return reader.ReadToEnd();
-            }
-        }
+        public string text => Decode(m_Bytes);
         public override string ToString() => text;
+
+        // UTF-8, a byte order mark honoured (shared with WWW.text).
+        internal static string Decode(byte[] bytes)
+        {
+            using var reader = new StreamReader(new MemoryStream(bytes), Encoding.UTF8, true);
+            return reader.ReadToEnd();
+        }
     }
 
     public sealed class Sprite : Object
@@ -141,13 +140,6 @@ namespace UnityEngine
             for (int y = Math.Max(0, destY); y < Math.Min(m_Height, destY + h); y++)
                 for (int x = Math.Max(0, destX); x < Math.Min(m_Width, destX + w); x++)
                     SetPixel(x, y, Color.white);
-        }
-
-        internal override Object CloneAsset()
-        {
-            var copy = (Texture2D)base.CloneAsset();
-            copy.m_Pixels = (byte[])m_Pixels.Clone();
-            return copy;
         }
 
         static byte ToByte(float v) => (byte)Math.Round(Math.Clamp(v, 0f, 1f) * 255f);

@@ -44,16 +44,7 @@ namespace UnityEngine
         public static bool operator !=(Object x, Object y) => !(x == y);
         public static implicit operator bool(Object exists) => !IsNull(exists);
 
-        internal virtual Object CloneAsset()
-        {
-            var copy = (Object)MemberwiseClone();
-            copy.m_InstanceId = ++s_NextId;
-            copy.m_Name = m_Name + "(Clone)";
-            return copy;
-        }
-
-        public static Object Instantiate(Object original) => Engine.Instantiate(original, null);
-        public static T Instantiate<T>(T original) where T : Object => (T)Engine.Instantiate(original, null);
+        public static T Instantiate<T>(T original) where T : Object => (T)Engine.Instantiate(original);
 
         public static void Destroy(Object obj) => Engine.Destroy(obj, false);
         public static void DestroyImmediate(Object obj) => Engine.Destroy(obj, true);

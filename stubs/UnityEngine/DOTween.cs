@@ -61,8 +61,6 @@ namespace DG.Tweening
     {
         public static Tweener DOScale(this Transform target, float endValue, float duration) =>
             TweenEngine.Add(new ScaleTweener(target, new Vector3(endValue, endValue, endValue), duration));
-        public static Tweener DOScale(this Transform target, Vector3 endValue, float duration) =>
-            TweenEngine.Add(new ScaleTweener(target, endValue, duration));
     }
 
     public static class TweenSettingsExtensions

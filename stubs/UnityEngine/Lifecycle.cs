@@ -20,7 +20,6 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) =>
             Engine.s_Invokes.Add(new Engine.InvokeEntry { Target = this, Method = methodName, Due = Engine.s_Time + time, Frame = Engine.s_FrameCount });
-        public void CancelInvoke(string methodName) => Engine.s_Invokes.RemoveAll(e => ReferenceEquals(e.Target, this) && e.Method == methodName);
 
         public static void print(object message) => Debug.Log(message);
     }
@@ -49,14 +48,11 @@ namespace UnityEngine
         public virtual void Reset() { }
     }
 
-    internal enum WaitKind { NextFrame, Seconds, EndOfFrame, Custom, Async, Routine }
-
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour m_Owner;
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal bool m_Done;
-        internal WaitKind m_Kind;
         internal object m_Wait;
         internal int m_WaitFrame;
         internal double m_WaitUntil;
@@ -298,9 +294,7 @@ namespace UnityEngine
                     }
                 }
             }
-            foreach (var m in candidates)
-                if (m.GetParameters().Length == 0) return (m, null);
-            return (null, null);
+            return (FindMessage(type, name), null);
         }
 
         // ---------------------------------------------------------------- components and activation
@@ -405,34 +399,13 @@ namespace UnityEngine
         internal static List<T> FindObjects<T>(bool includeInactive) where T : Object
         {
             var list = new List<T>();
-            void Visit(GameObject g)
-            {
-                if (!includeInactive && !g.m_ActiveSelf) return;
-                if (g is T tg) list.Add(tg);
-                foreach (var c in g.m_Components) if (c is T t) list.Add(t);
-                foreach (var child in g.m_Transform.m_Children) Visit(child.m_GameObject);
-            }
-            foreach (var root in s_Roots.ToArray()) Visit(root);
+            foreach (var root in s_Roots.ToArray()) CollectInChildren(root, includeInactive, list, false);
             return list;
         }
 
         internal static GameObject FindGameObject(string name)
         {
             if (name == null) throw new ArgumentNullException(nameof(name));
-            if (name.Contains('/'))
-            {
-                string path = name.TrimStart('/');
-                int slash = path.IndexOf('/');
-                string first = slash < 0 ? path : path.Substring(0, slash);
-                string rest = slash < 0 ? "" : path.Substring(slash + 1);
-                foreach (var root in s_Roots.ToArray())
-                {
-                    if (root.name != first || !root.m_ActiveSelf) continue;
-                    var t = rest.Length == 0 ? root.m_Transform : root.m_Transform.Find(rest);
-                    if (t is not null && t.m_GameObject.activeInHierarchy) return t.m_GameObject;
-                }
-                return null;
-            }
             GameObject Visit(GameObject g)
             {
                 if (!g.m_ActiveSelf) return null;
@@ -505,36 +478,23 @@ namespace UnityEngine
             return go;
         }
 
-        internal static Object Instantiate(Object original, Transform parent)
+        // The game instantiates GameObjects only, as roots.
+        internal static Object Instantiate(Object original)
         {
             if (Object.IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
-            if (original is GameObject go) return CloneGameObject(go, parent);
-            if (original is Component comp)
-            {
-                int index = comp.m_GameObject.m_Components.IndexOf(comp);
-                return CloneGameObject(comp.m_GameObject, parent).m_Components[index];
-            }
-            return original.CloneAsset();
+            if (original is GameObject go) return CloneGameObject(go);
+            throw new NotSupportedException("The stand-in instantiates GameObjects only.");
         }
 
-        static GameObject CloneGameObject(GameObject original, Transform parent)
+        static GameObject CloneGameObject(GameObject original)
         {
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             var pairs = new List<(Component, Component)>();
             var root = CloneNode(original, map, pairs);
             root.name = original.name + "(Clone)";
-            var rt = root.m_Transform;
-            if (parent is null || parent.m_Destroyed)
-            {
-                rt.m_LocalPosition = original.m_Transform.position;
-                rt.m_LocalRotation = original.m_Transform.worldRotation;
-                AddRoot(root);
-            }
-            else
-            {
-                rt.m_Parent = parent;
-                parent.m_Children.Add(rt);
-            }
+            root.m_Transform.m_LocalPosition = original.m_Transform.position;
+            root.m_Transform.m_LocalRotation = original.m_Transform.worldRotation;
+            AddRoot(root);
             foreach (var (src, dst) in pairs)
                 foreach (var f in SerializedFields(src.GetType()))
                     f.SetValue(dst, Remap(f.GetValue(src), map));
@@ -625,11 +585,7 @@ namespace UnityEngine
                     }
             foreach (var g in all)
                 foreach (var c in g.m_Components.ToArray())
-                    if (c is MonoBehaviour mb)
-                    {
-                        StopCoroutines(mb);
-                        s_Invokes.RemoveAll(e => ReferenceEquals(e.Target, mb));
-                    }
+                    if (c is MonoBehaviour mb) StopCoroutines(mb);
             foreach (var g in all)
                 foreach (var c in g.m_Components.ToArray())
                     if (c.m_Awoken && c is MonoBehaviour mb) SendEngineMessage(mb, "OnDestroy");
@@ -653,7 +609,6 @@ namespace UnityEngine
             if (c is MonoBehaviour mb)
             {
                 StopCoroutines(mb);
-                s_Invokes.RemoveAll(e => ReferenceEquals(e.Target, mb));
                 if (mb.m_Awoken) SendEngineMessage(mb, "OnDestroy");
             }
             c.m_GameObject.m_Components.Remove(c);
@@ -683,19 +638,19 @@ namespace UnityEngine
                 if (c.m_Done) continue;
                 if (endOfFrame)
                 {
-                    if (c.m_Kind == WaitKind.EndOfFrame) Step(c);
+                    if (c.m_Wait is WaitForEndOfFrame) Step(c);
                     continue;
                 }
-                if (c.m_Kind == WaitKind.EndOfFrame || s_FrameCount <= c.m_WaitFrame) continue;
+                if (c.m_Wait is WaitForEndOfFrame || s_FrameCount <= c.m_WaitFrame) continue;
                 bool ready;
                 try
                 {
-                    switch (c.m_Kind)
+                    switch (c.m_Wait)
                     {
-                        case WaitKind.Seconds: ready = s_Time + Epsilon >= c.m_WaitUntil; break;
-                        case WaitKind.Custom: ready = !((CustomYieldInstruction)c.m_Wait).keepWaiting; break;
-                        case WaitKind.Async: ready = ((AsyncOperation)c.m_Wait).isDone; break;
-                        case WaitKind.Routine: ready = ((Coroutine)c.m_Wait).m_Done; break;
+                        case WaitForSeconds _: ready = s_Time + Epsilon >= c.m_WaitUntil; break;
+                        case CustomYieldInstruction w: ready = !w.keepWaiting; break;
+                        case AsyncOperation a: ready = a.isDone; break;
+                        case Coroutine r: ready = r.m_Done; break;
                         default: ready = true; break;
                     }
                 }
@@ -725,14 +680,10 @@ namespace UnityEngine
                 c.m_WaitFrame = s_FrameCount;
                 switch (y)
                 {
-                    case null: c.m_Kind = WaitKind.NextFrame; return;
-                    case WaitForSeconds w: c.m_Kind = WaitKind.Seconds; c.m_WaitUntil = s_Time + w.m_Seconds; return;
-                    case WaitForEndOfFrame _: c.m_Kind = WaitKind.EndOfFrame; return;
-                    case CustomYieldInstruction _: c.m_Kind = WaitKind.Custom; return;
-                    case AsyncOperation _: c.m_Kind = WaitKind.Async; return;
-                    case Coroutine _: c.m_Kind = WaitKind.Routine; return;
+                    case WaitForSeconds w: c.m_WaitUntil = s_Time + w.m_Seconds; return;
+                    case CustomYieldInstruction _: return; // waited on, not run as a sub-coroutine
                     case IEnumerator nested: c.m_Stack.Push(nested); continue;
-                    default: c.m_Kind = WaitKind.NextFrame; return;
+                    default: return; // ResumeCoroutines reads what is waited on from m_Wait
                 }
             }
         }

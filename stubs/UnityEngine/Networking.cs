@@ -21,19 +21,10 @@ namespace UnityEngine
         public WWW(string url, WWWForm form) { Send(url, HttpMethod.Post, Content(form.data, "application/x-www-form-urlencoded")); }
         public WWW(string url, byte[] postData) { Send(url, HttpMethod.Post, Content(postData ?? Array.Empty<byte>(), "application/octet-stream")); }
 
-        public string url { get; private set; }
         public bool isDone { get; private set; }
         public string error { get; private set; }
         public byte[] bytes => m_Bytes;
-        public string text
-        {
-            get
-            {
-                if (m_Bytes.Length == 0) return string.Empty;
-                using var reader = new StreamReader(new MemoryStream(m_Bytes), Encoding.UTF8, true);
-                return reader.ReadToEnd();
-            }
-        }
+        public string text => TextAsset.Decode(m_Bytes);
         public override bool keepWaiting => !isDone;
         public void Dispose() { }
 
@@ -46,7 +37,6 @@ namespace UnityEngine
 
         void Send(string requestUrl, HttpMethod method, HttpContent content)
         {
-            url = requestUrl;
             try
             {
                 using var request = new HttpRequestMessage(method, ServerAddress.MapUrl(requestUrl)) { Content = content };

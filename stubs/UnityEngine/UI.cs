@@ -121,8 +121,6 @@ namespace UnityEngine.UI
         [SerializeField] float m_Value;
         [SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public float minValue { get => m_MinValue; set { m_MinValue = value; Set(m_Value); } }
-        public float maxValue { get => m_MaxValue; set { m_MaxValue = value; Set(m_Value); } }
         public virtual float value { get => m_Value; set => Set(value); }
         public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
 
