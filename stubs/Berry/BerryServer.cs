@@ -188,7 +188,7 @@ namespace BerryServer
                     PeerEvent e = batch[next++];
                     lock (gate)
                     {
-                        if (closed || e.Generation != generation)
+                        if (e.Generation != generation)
                             continue;
                     }
                     switch (e.Kind)
@@ -265,7 +265,7 @@ namespace BerryServer
             {
                 while (true)
                 {
-                    if (ReadFully(source, header) < header.Length)
+                    if (source.ReadAtLeast(header, header.Length, throwOnEndOfStream: false) < header.Length)
                     {
                         ReportDown(gen, ConnectStatus.OffLine);
                         return;
@@ -277,7 +277,7 @@ namespace BerryServer
                         return;
                     }
                     byte[] body = new byte[size];
-                    if (ReadFully(source, body) < body.Length)
+                    if (source.ReadAtLeast(body, body.Length, throwOnEndOfStream: false) < body.Length)
                     {
                         ReportDown(gen, ConnectStatus.OffLine);
                         return;
@@ -285,7 +285,7 @@ namespace BerryServer
                     MessageData message = MessageData.CreateMessage(body);
                     lock (gate)
                     {
-                        if (closed || gen != generation || downReported)
+                        if (gen != generation || downReported)
                             return;
                         events.Add(new PeerEvent { Kind = EventKind.Message, Generation = gen, Message = message });
                     }
@@ -295,19 +295,6 @@ namespace BerryServer
             {
                 ReportDown(gen, ConnectStatus.Error);
             }
-        }
-
-        private static int ReadFully(NetworkStream source, byte[] into)
-        {
-            int done = 0;
-            while (done < into.Length)
-            {
-                int n = source.Read(into, done, into.Length - done);
-                if (n <= 0)
-                    break;
-                done += n;
-            }
-            return done;
         }
 
         // Queues Error or OffLine once for the connection gen (nothing if it is no longer current), then drops it.

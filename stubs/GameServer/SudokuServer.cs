@@ -116,6 +116,7 @@ namespace GameServer
                 { "userpassrank", UserPassRank }, { "MyRank", MyTimePoints }, { "levelTimeRank", LevelTimeRank },
                 { "MyTimeRank", MyTimeRank }, { "versusRank", VersusRank }, { "myRank", MyVersusRank },
                 { "saveWinGameData", SaveWin }, { "saveFialedGameData", SaveLoss }, { "wxlogin", WxLogin },
+                { HttpUrls.ioschacktime, IosChackTime },
             };
         }
 
@@ -201,13 +202,7 @@ namespace GameServer
                 {
                     string key = path.Substring(actionRoot.Length, path.Length - actionRoot.Length - ".action".Length);
                     Func<MessageData, HttpListenerRequest, byte[]> action;
-                    if (key == HttpUrls.ioschacktime)
-                    {
-                        MessageData md = new MessageData();
-                        md.AddString(IosCheck);
-                        reply = md.ToDataBytes();
-                    }
-                    else if (actions.TryGetValue(key, out action))
+                    if (actions.TryGetValue(key, out action))
                     {
                         MemoryStream body = new MemoryStream();
                         request.InputStream.CopyTo(body);
@@ -355,6 +350,14 @@ namespace GameServer
             return Obj(config);
         }
 
+        // ioschacktime: no body -> IosCheck.
+        byte[] IosChackTime(MessageData md, HttpListenerRequest request)
+        {
+            MessageData reply = new MessageData();
+            reply.AddString(IosCheck);
+            return reply.ToDataBytes();
+        }
+
         // changePicAndname: uid, name, avatar -> -1 when another user has the name, else 1.
         byte[] ChangeName(MessageData md, HttpListenerRequest request)
         {
@@ -375,7 +378,7 @@ namespace GameServer
             User u = Find(md.GetInt());
             if (u == null)
                 return Ints(0, 0, 0, 0);
-            return Ints(mails.Count(m => m.Uid == u.Uid && !m.Read), u.Gold, u.StarTotal, HourlyPoints(u.Uid));
+            return Ints(mails.Count(m => m.Uid == u.Uid && !m.Read), u.Gold, u.StarTotal, HourlyPoints().GetValueOrDefault(u.Uid));
         }
 
         // ---------------------------------------------------------------- level map and ranked modes
@@ -446,15 +449,19 @@ namespace GameServer
 
         // ---------------------------------------------------------------- hourly challenges
 
-        // Points of one user: 5 per challenge finished, +5 / +3 / +1 for 1st / 2nd / 3rd place.
-        int HourlyPoints(int uid)
+        // Points of every user who finished a challenge (uid -> points): 5 per challenge finished,
+        // +5 / +3 / +1 for 1st / 2nd / 3rd place.
+        Dictionary<int, int> HourlyPoints()
         {
-            int points = 0;
+            Dictionary<int, int> points = new Dictionary<int, int>();
             foreach (Challenge c in challenges)
             {
-                int place = c.Ranking().IndexOf(uid);
-                if (place >= 0)
-                    points += 5 + (place == 0 ? 5 : place == 1 ? 3 : place == 2 ? 1 : 0);
+                List<int> ranking = c.Ranking();
+                for (int place = 0; place < ranking.Count; place++)
+                {
+                    int uid = ranking[place];
+                    points[uid] = points.GetValueOrDefault(uid) + 5 + (place == 0 ? 5 : place == 1 ? 3 : place == 2 ? 1 : 0);
+                }
             }
             return points;
         }
@@ -466,9 +473,10 @@ namespace GameServer
             int type = md.GetInt();
             int page = md.GetInt();
             List<Intlevel2> rows = new List<Intlevel2>();
+            bool known = Find(uid) != null;
             foreach (Challenge c in Page(challenges.Where(c => c.Type == type).OrderBy(c => c.Nid).ToList(), page))
             {
-                if (Find(uid) != null)
+                if (known)
                     c.Participants.Add(uid);
                 List<int> ranking = c.Ranking();
                 Intlevel2 row = new Intlevel2();
@@ -674,7 +682,9 @@ namespace GameServer
 
         List<Leveltime> TimeRanking()
         {
-            List<Leveltime> rows = users.Values.Select(u => new Leveltime { uid = u.Uid, name = u.Name, pic = u.Avatar, score = HourlyPoints(u.Uid) })
+            Dictionary<int, int> points = HourlyPoints();
+            List<Leveltime> rows = users.Values
+                .Select(u => new Leveltime { uid = u.Uid, name = u.Name, pic = u.Avatar, score = points.GetValueOrDefault(u.Uid) })
                 .Where(r => r.score > 0).OrderByDescending(r => r.score).ThenBy(r => r.uid).ToList();
             for (int i = 0; i < rows.Count; i++)
                 rows[i].index = i + 1;
@@ -726,8 +736,7 @@ namespace GameServer
             Versus2 row = VersusRanking().FirstOrDefault(r => r.uid == uid);
             User u = Find(uid);
             if (row == null)
-                row = u == null ? new Versus2 { uid = uid, name = "", avatar = "1" }
-                    : new Versus2 { uid = uid, name = u.Name, avatar = u.Avatar, score = u.VersusScore, num = u.Wins };
+                row = new Versus2 { uid = uid, name = u == null ? "" : u.Name, avatar = u == null ? "1" : u.Avatar };
             return Obj(row);
         }
 

@@ -5,7 +5,6 @@ using System;
 using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -108,13 +107,13 @@ namespace GameServer
             {
                 while (running)
                 {
-                    if (!ReadFully(conn.Stream, header))
+                    if (conn.Stream.ReadAtLeast(header, header.Length, throwOnEndOfStream: false) < header.Length)
                         break;
                     int size = BinaryPrimitives.ReadInt32LittleEndian(header);
                     if (size < 1 || size > MaxFrameBytes)
                         break;
                     byte[] body = new byte[size];
-                    if (!ReadFully(conn.Stream, body))
+                    if (conn.Stream.ReadAtLeast(body, body.Length, throwOnEndOfStream: false) < body.Length)
                         break;
                     Handle(conn, body);
                 }
@@ -123,19 +122,6 @@ namespace GameServer
             {
             }
             Drop(conn);
-        }
-
-        static bool ReadFully(Stream stream, byte[] into)
-        {
-            int done = 0;
-            while (done < into.Length)
-            {
-                int n = stream.Read(into, done, into.Length - done);
-                if (n <= 0)
-                    return false;
-                done += n;
-            }
-            return true;
         }
 
         void Handle(Conn conn, byte[] body)
