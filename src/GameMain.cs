@@ -519,8 +519,8 @@ public class GameMain : MonoBehaviour
         {
             currentLevel = 0;
             // After the last level of a mode, play moves to the next mode in modeInfo; after "9_6"
-            // there is no next entry and the index goes out of range.
-            SetGameMode(modeInfo[modeInfo.ToList().IndexOf(currentMode) + 1]);
+            // it wraps to the first.
+            SetGameMode(modeInfo[(modeInfo.ToList().IndexOf(currentMode) + 1) % modeInfo.Length]);
         }
         StartGame(0);
         (HWindowManager.Instance.GetWindow("Canvas_Main_Game") as UIMainGameWindow).RefreshFrontANDNextButtonStatus();
@@ -565,7 +565,7 @@ public class GameMain : MonoBehaviour
         {
             ufinish.text_progerss.text = (currentLevel + 1) + "/" + GetCurrentLevelsMaxCount();
             //完成关卡数记录
-            PlayerData.PutUserMate(currentMode, (currentLevel + 1) + string.Empty);
+            PlayerData.PutUserMate(currentMode, Math.Max(currentLevel + 1, PlayerData.GetUserMate(currentMode) == string.Empty ? 0 : int.Parse(PlayerData.GetUserMate(currentMode))) + string.Empty);
             if (onGameOver != null)
             {
                 onGameOver(currentLevels[currentLevel]);

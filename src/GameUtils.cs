@@ -216,7 +216,7 @@ public class GameUtils {
         foreach (var w in words)
         {
             var   w2   = ConvertStr(w);
-            if (str.Contains(w2) || (str == w2))
+            if (w2 != string.Empty && (str.Contains(w2) || (str == w2)))
             {
                 conresult = false;
                 break;

@@ -41,7 +41,7 @@ public class LevelPlateItem : MonoBehaviour
         bgAnother.SetActive(!isFlag);
         _L2Trees.SetActive(isShow_L2Trees);
         bigTree.SetActive(isShowBig);
-        tree.SetActive(isShow_L2Trees);
+        tree.SetActive(isShowTree);
         tree2.SetActive(isShowTree2);
 
         Vector3 v = tree.transform.localPosition;

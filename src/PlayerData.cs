@@ -200,7 +200,7 @@ public class PlayerData
 
     /// <summary>
     /// Passing a level stores it exactly as given. With no level, the limit goes up by 5 from the
-    /// in-memory value and stops once it reaches 100.
+    /// stored value and stops once it reaches 100.
     /// </summary>
     public static void UnlockYin(int level = -1)
     {
@@ -211,7 +211,7 @@ public class PlayerData
         }
         else
         {
-            if (open_yin < 100)
+            if (GetYinMax() < 100)
             {
                 open_yin += 5;
                 PutUserMate("open_yin", "" + open_yin);
@@ -227,7 +227,7 @@ public class PlayerData
         }
         else
         {
-            if (open_guo < 100)
+            if (GetGuoMax() < 100)
             {
                 open_guo += 5;
                 PutUserMate("open_guo", "" + open_guo);

@@ -139,7 +139,9 @@ public class SelectModePanel : BasePanel, OnScrollChangeListener
 
     public override void OnEnter()
     {
-        // Rows are built before the popup becomes visible and grows from zero scale.
+        // Rows are built before the popup becomes visible and grows from zero scale; a close still
+        // shrinking is dropped.
+        transform.DOKill();
         InitModeItem();
         can.alpha = 1;
         can.blocksRaycasts = true;

@@ -33,9 +33,8 @@ public class SudokuCore {
 		// The seed has to be set before any nextInt call, or the same seed will not rebuild the
 		// same puzzle.
 		GameUtils.SetSeed(seed);
-		// Any level outside 0..6 falls back to 3. Levels 0 and 6 pass this check but match no
-		// case, so minFilled and minKnow stay 0 and next() returns null.
-		if (level < 0 || level > 6) {
+		// Any level outside 1..5 falls back to 3.
+		if (level < 1 || level > 5) {
 			this.level = 3;
 		}
 		else {
@@ -97,6 +96,7 @@ public class SudokuCore {
 			GameUtils.arraycopy(resultData,ref sudokuData);
 			//等价变换
 			sudokuData=equalChange(sudokuData);
+			GameUtils.arraycopy(sudokuData,ref resultData);
 			// Walk the cells in the level's order. A cell is blanked only when the puzzle keeps
 			// one solution and no row or column drops below minKnow. The walk stops once n reaches
 			// minFilled or it comes back to the start cell.

@@ -375,7 +375,7 @@ public class UIKeyBoard : UIPanel
         }
         if (TipsKey != null)
         {
-            TipsKey.isFlag = !TipsKey.isFlag;
+            TipsKey.isFlag = false;
             if (GameMain.Instance.gameMode != GameMode.Net)
             {
                 TipsKey.SetSprite(AssetManager.Instance.LoadSprite("light"));

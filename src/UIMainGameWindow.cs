@@ -147,8 +147,8 @@ public  class UIMainGameWindow : HWindowBase
             for (int y = 0; y < textureQrCode.height; y++)
             {
                 // The qrcode image is stamped into the top-right corner, flipped on both axes,
-                // since x=0,y=0 lands at width,height.
-                texture.SetPixel(texture.width - x, texture.height - y, textureQrCode.GetPixel(x, y));
+                // since x=0,y=0 lands at width-1,height-1.
+                texture.SetPixel(texture.width - 1 - x, texture.height - 1 - y, textureQrCode.GetPixel(x, y));
             }
         }
         texture.Apply();

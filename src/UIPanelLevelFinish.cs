@@ -104,7 +104,7 @@ public class UIPanelLevelFinish : UIPanel
 
     public void SetFirstPassCoins(int num)  //设置首次通关奖励金币数
     {
-        Debug.Log("设置首次通关奖励：" + name);
+        Debug.Log("设置首次通关奖励：" + num);
         text_FirstPassCoins.text = num + "";
     }
 
@@ -204,10 +204,9 @@ public class UIPanelLevelFinish : UIPanel
 
     public void Achieve2001(int achieveTypeID)
     {
-        // The incremented count is never written back, so this check always sees the stored value
-        // plus one.
         int curNum = PlayerData.GetUserMate("LimitTimeCounts") == string.Empty ? 0 : int.Parse(PlayerData.GetUserMate("LimitTimeCounts"));
         curNum += 1;
+        PlayerData.PutUserMate("LimitTimeCounts", curNum + "");
         List<AchievementSystem> limitTime = DealLevelMain.inst.GetNeedAchieveList(achieveTypeID);  //2001
         for (int i = 0; i < limitTime.Count; i++)
         {

@@ -27,8 +27,8 @@ public class UIWindowTips : MonoBehaviour {
     public void ShowTips(string msg) {
         Image.SetActive(true);
         Image.GetComponentInChildren<Text>().text = msg;
-        // Hides after 5 s; each call starts its own timer, so an earlier timer can hide a newer
-        // tip before its own 5 s are up.
+        // Hides after 5 s; a new tip stops the timer of the one before.
+        StopAllCoroutines();
         StartCoroutine(HTimer.Timing(5, () => {
             Image.SetActive(false);
 

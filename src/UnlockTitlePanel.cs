@@ -40,6 +40,8 @@ public class UnlockTitlePanel : BasePanel
         {
             can = GetComponent<CanvasGroup>();
         }
+        // An exit still shrinking is dropped, so its OnComplete does not hide the reopened panel.
+        transform.DOKill();
         can.alpha = 1;
         can.blocksRaycasts = true;
         transform.localScale = Vector3.zero;

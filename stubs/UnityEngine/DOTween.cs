@@ -1,4 +1,4 @@
-// Stand-in for the DOTween plug-in (DG.Tweening): DOScale tweens advanced once per frame by the stand-in player loop, OnComplete once at the end.
+// Stand-in for the DOTween plug-in (DG.Tweening): DOScale tweens advanced once per frame by the stand-in player loop, OnComplete once at the end; DOKill drops a target's tweens.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -10,6 +10,7 @@ namespace DG.Tweening
     public abstract class Tween
     {
         internal TweenCallback m_OnComplete;
+        internal abstract Transform Target { get; }
         internal abstract bool Advance(float deltaTime); // false once finished or dropped
     }
 
@@ -30,6 +31,8 @@ namespace DG.Tweening
             m_End = end;
             m_Duration = duration;
         }
+
+        internal override Transform Target => m_Target;
 
         // Linear from the scale at the first update (as DOTween takes its start value) to the end value.
         internal override bool Advance(float deltaTime)
@@ -53,14 +56,18 @@ namespace DG.Tweening
         internal static void Advance(float deltaTime)
         {
             foreach (var t in s_Tweens.ToArray())
-                if (!t.Advance(deltaTime)) s_Tweens.Remove(t);
+                if (s_Tweens.Contains(t) && !t.Advance(deltaTime)) s_Tweens.Remove(t);
         }
+        internal static int Kill(Transform target) => s_Tweens.RemoveAll(t => t.Target == target);
     }
 
     public static class ShortcutExtensions
     {
         public static Tweener DOScale(this Transform target, float endValue, float duration) =>
             TweenEngine.Add(new ScaleTweener(target, new Vector3(endValue, endValue, endValue), duration));
+
+        // Killed tweens stop where they are, without OnComplete.
+        public static int DOKill(this Component target, bool complete = false) => TweenEngine.Kill(target.transform);
     }
 
     public static class TweenSettingsExtensions

@@ -1,7 +1,7 @@
 using Xunit;
 
 /// <summary>
-/// The save file's rule for unfinished games, run in this process.
+/// The save file's rules for unfinished games and unlocked limits, run in this process.
 /// </summary>
 public class DataTests
 {
@@ -30,5 +30,16 @@ public class DataTests
         Assert.Null(PlayerData.GetDontCompleteLevel("9_1", "1"));
         PlayerData.RemoveDontCompleteLevel("9_1", "21");
         Assert.Null(PlayerData.GetDontCompleteLevel("9_1", "21"));
+    }
+
+    [Fact]
+    public void AnUnlockAddsFiveToTheStoredLimit()
+    {
+        InProcess.FreshData();
+        PlayerData.UnlockYin(70);
+        PlayerData.UnlockGuo(40);
+        PlayerData.UnlockYin();
+        PlayerData.UnlockGuo();
+        Assert.Equal((75, 45), (PlayerData.GetYinMax(), PlayerData.GetGuoMax()));
     }
 }

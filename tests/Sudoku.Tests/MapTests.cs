@@ -210,6 +210,17 @@ public class MapTests
     }
 
     [Fact]
+    public void NextAfterTheLastLevelOfTheLastModeGoesBackToTheFirstMode()
+    {
+        using var server = new TestServer();
+        using var p = new Player(server.Address, null, Player.SavedData("9_6", "99", "open_guo", "100")).Start();
+        p.Do("send UIController StartGame 9_6");
+        Assert.Contains("text_progerss: \"100/100\"", p.Solve("ch9x9", "9_6_100"));
+        p.Do("send " + Result + " NextLevel");
+        Assert.Equal("1/5", p.Text(Progress));
+    }
+
+    [Fact]
     public void NearTheEndTheMapShowsPlatesUpToLevel300AndTheirModes()
     {
         using var server = new TestServer();

@@ -52,13 +52,16 @@ public class OnlineListTests
         Assert.Matches(@"^4\. +我$", player.Text(Row + "[0]/Rank3/Text_Name"));
         Assert.Equal(time, player.Text(Row + "[0]/Rank3/Text_Time"));
         Assert.Equal("完成人数：0", player.Text(Row + "[1]/txt_FinishNums"));
+        // The finish is counted for the hourly achievements: 301 is earned, 302 shows 1 of 5.
+        player.Do("send UIController BackMainUI", "send Canvas_Main_New OpenChildPanel Panel_AchieveSystem");
+        Assert.Equal("1/5", player.Text("Canvas_Main_New/Panel_AchieveSystem/achieveListView/scrollRect/Content/AchieveRow(Clone)[7]/text_process"));
     }
 
     [Fact]
     public void SearchStartsAPlayedLevelOrAChallengeByItsNumber()
     {
         using var server = new TestServer();
-        using var player = new Player(server.Address, null, Player.SavedData("4_1", "1")).Start();
+        using var player = new Player(server.Address, null, Player.SavedData("4_1", "2")).Start();
         player.ThroughGate("DisplaySeek");
         string Find(string mode, string text)
         {
@@ -71,11 +74,16 @@ public class OnlineListTests
             return message;
         }
         Assert.Equal("没有找到这一关", Find("tr_level/4_1", ""));
-        Assert.Equal("请先完成前面的关卡", Find("tr_level/4_1", "3"));
+        Assert.Equal("请先完成前面的关卡", Find("tr_level/4_1", "4"));
         Assert.Equal("没有找到这一关", Find("tr_level/6_1", "1"));
-        Assert.Null(Find("tr_level/4_1", "2"));
-        Assert.Equal("2/5", player.Text("Canvas_Main_Game/top/text_progress"));
-        Assert.Equal(Levels.Get("4_1_2").exam, player.Board("ch4x4"));
+        Assert.Null(Find("tr_level/4_1", "1"));
+        Assert.Equal("1/5", player.Text("Canvas_Main_Game/top/text_progress"));
+        Assert.Equal(Levels.Get("4_1_1").exam, player.Board("ch4x4"));
+        // Finishing the replayed level keeps the two levels passed: the mode goes on at level 3.
+        player.CloseGuide();
+        player.Solve("ch4x4", "4_1_1");
+        player.Do("send UIController BackMainUI", "send UIController StartGame 4_1");
+        Assert.Equal("3/5", player.Text("Canvas_Main_Game/top/text_progress"));
 
         player.Do("send UIController BackMainUI", "send UIController DisplaySeek");
         Assert.Equal("没有找到这一关", Find("tr_mode/Toggle_Online", "#9")); // #9 is a 9x9 challenge
