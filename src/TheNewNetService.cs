@@ -419,6 +419,8 @@ public class TheNewNetService : MonoBehaviour, IUIKeyBoardEventListner, IBerryPe
             case 7:
                 {
                     Debug.LogError("失败！");
+                    // The opponent filled every blank; its last input came as this op 7, not as op 5.
+                    otherprogress = GameController.Instance.GetBlankCount();
                     Finish(1);
                     break;
                 }

@@ -155,6 +155,7 @@ public  class UIOnlineServiceWindow : HWindowBase
                 MessageData md_1 = new MessageData();
                 md_1.SetOperationCode(OperationCode.LoginServer);
                 md_1.AddString(UnityEngine.SystemInfo.deviceUniqueIdentifier);
+                newNetService.SendMessageData(md_1);
                 break;
 
             // Builds the board from the server's numid and level so both players get the same map.
@@ -282,6 +283,7 @@ public  class UIOnlineServiceWindow : HWindowBase
     public void OnGamefinish() {
         MessageData messageData_1 = new MessageData();
         messageData_1.SetOperationCode(OperationCode.PlayerWin);
+        newNetService.SendMessageData(messageData_1);
         onlineStatus = OnlineStatus.Lobby;
 
     }

@@ -76,6 +76,7 @@ public class UIPanelDuizhanFinish : UIPanel
         text_self1.text = PlayerData.userinfo.nikename;
         // Text "10136" is a template into which StrReplace inserts the completed count.
         text_self2.text = GameUtils.StrReplace(GameUtils.TransText("10136"), finishCount + string.Empty);
+        text_self3.text = string.Empty;
 
         text_outher1.text = outherName;
         text_outher2.text = GameUtils.StrReplace(GameUtils.TransText("10136"), outherCount + string.Empty);
@@ -190,6 +191,8 @@ public class UIPanelDuizhanFinish : UIPanel
 
         imgWinLogo.gameObject.SetActive(true);
 
+        text_tips1.text = GameUtils.TransText("15032");
+        text_tips2.text = string.Empty;
 
         // Win4 accepts a score of either sign. Non-negative values get "+", and negative values
         // already carry their own "-".

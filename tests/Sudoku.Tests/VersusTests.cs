@@ -54,13 +54,17 @@ public class VersusTests
         Assert.StartsWith("29:5", a.Text(Bar + "text_time"));
         a.Put("ch9x9", blanks[0], result[blanks[0]]);
         b.WaitFor($"\"1/{blanks.Length}\"", Bar + "text_outherProgress");
+        b.Do("wait 4");
+        b.Put("ch9x9", blanks[^1], result[blanks[^1]]);
+        a.WaitFor($"\"1/{blanks.Length}\"", Bar + "text_outherProgress");
 
         foreach (int i in blanks.Skip(1)) a.Put("ch9x9", i, result[i]);
         Assert.Equal("恭喜你，赢了！", a.Text(Finish + "text_tips1"));
         Assert.Equal($"完成{blanks.Length}格", a.Text(Finish + "text_self2"));
+        Assert.Equal("完成1格", a.Text(Finish + "text_outher2"));
         b.WaitFor("很遗憾，输了", Finish + "text_tips1");
-        // The loser's panel counts the winner's last progress (op 7 carries none).
-        Assert.Equal($"完成{blanks.Length - 1}格", b.Text(Finish + "text_outher2"));
+        // The loser's panel counts all the winner's cells: the progress (op 5) and the last one (op 7).
+        Assert.Equal($"完成{blanks.Length}格", b.Text(Finish + "text_outher2"));
 
         // Both results reach the versus ranking; the lobby no longer counts a search or shows the players.
         a.Do("wait 2");
