@@ -90,13 +90,15 @@ public class UISplashWindow : MonoBehaviour
                         PlayerData.SaveGameConfig();
                     }
                 
-                    // The scene load begins only after level data is handled; on a level-data
-                    // error it never starts, leaving the splash in place.
+                    // The scene load begins only after level data is handled; a level-data
+                    // error is told like a login error.
                     StartCoroutine(HTimer.Timing(3f, () => {
                         StartCoroutine(AsyncLoad());
                     }));
                 }, (err2) => {
-        
+                    UIDialog.Instance.ShowDialog(GameUtils.TransText("10094"), GameUtils.TransText("10140"), () => {
+                        Application.Quit();
+                    }, null);
                 }, () => {
                     Debug.Log("给校长我的id:" + PlayerData.GetUserInfo().uid);
                     return PlayerData.userinfo.uid; });

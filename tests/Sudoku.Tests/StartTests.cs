@@ -38,4 +38,14 @@ public class StartTests
         Assert.Contains("quit", player.Do("click UIDialog/dialog/btn_ok"));
         Assert.True(player.HasExited);
     }
+
+    [Fact]
+    public void WhenTheServerGoesAfterTheLoginTheSplashSaysSo()
+    {
+        using var server = new TestServer();
+        using var player = new Player(server.Address);
+        // The login was sent in the first frame; the level-data request follows its reply.
+        server.Server.Stop();
+        Assert.Contains("无法连接服务器", player.WaitFor("UIDialog/dialog/text_message"));
+    }
 }
