@@ -65,11 +65,9 @@ public class UIPanelMainUI : UIPanel
                     }
 
                     UIDialog.Instance.ShowDialog(ChartManager.Instance.GetTextByID("10081"));
-                    UIPanelChangeAvatar change = HWindowManager.Instance.GetWindow("Canvas_Main_New").GetChildPanel("UIPanel_ChangeAvatar") as UIPanelChangeAvatar;
-                    // The avatar is taken from the change-avatar panel's current selection, so it
-                    // is saved together with the name.
-                    PlayerData.GetUserInfo().avatar = "" + change.currentSelectIndex;
-                    (windowParent.GetChildPanel("Panel_Main") as UIPanelMainUI).imgUserAvatar.sprite = Resources.Load<Sprite>("Texture/Avatar/" + change.currentSelectIndex);
+                    // The avatar sent is the user's avatar, which a pick on the change-avatar panel
+                    // sets, so it is saved and shown together with the name.
+                    (windowParent.GetChildPanel("Panel_Main") as UIPanelMainUI).imgUserAvatar.sprite = Resources.Load<Sprite>("Texture/Avatar/" + PlayerData.GetUserInfo().avatar);
                     PlayerData.GetUserInfo().nikename = inputChangeName.text;
                     textUsername.text = inputChangeName.text;
 

@@ -75,6 +75,9 @@ public class ProfileTests
         // The same phone after a reinstall gets both from the server.
         using var again = new Player(server.Address, "phone").Start();
         Assert.Equal("数独王", again.Text(Name));
+        // A rename without a pick keeps the avatar.
+        Assert.Equal("修改成功", Rename(again, "数独大王"));
+        Assert.Contains("imgUserAvatar [image 3]", again.Show(Menu));
         again.Do("send Canvas_Main_New OpenChildPanel UIPanel_ChangeAvatar");
         Assert.Contains(Avatars + "/3 [toggle on]", again.Show(Avatars));
     }
