@@ -196,11 +196,10 @@ public class UIPanelMainUI : UIPanel
             (string e) => { },
             () =>
             {
-                // This request sends the uid twice, while GetAdReward sends the uid and the device
-                // id.
+                // Same body as GetAdReward: the uid and the device id.
                 MessageData message = new MessageData();
                 message.AddInt(PlayerData.userinfo.uid);
-                message.AddInt(PlayerData.GetUserInfo().uid);
+                message.AddString(SystemInfo.deviceUniqueIdentifier);
                 return message;
             }
         );

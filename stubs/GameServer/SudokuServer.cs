@@ -549,7 +549,7 @@ namespace GameServer
             return Ints(AdDailyLimit - u.AdCount);
         }
 
-        // adManager: uid, (device id | uid) -> coins paid, or -1 past the daily limit.
+        // adManager: uid, device id -> coins paid, or -1 past the daily limit.
         byte[] AdReward(MessageData md, HttpListenerRequest request)
         {
             User u = Find(md.GetInt());
