@@ -153,7 +153,7 @@ public class UIPanelMainUI : UIPanel
                     textGoldCount.text = (int.Parse(textGoldCount.text) + num) + "";
                 }
             },
-            (string e) => { },
+            (string e) => { UIDialog.Instance.TipsWarning(); },
             () =>
             {
                 MessageData message = new MessageData();
