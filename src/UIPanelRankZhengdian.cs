@@ -303,12 +303,13 @@ public class UIPanelRankZhengdian : UIPanel
     {
     }
     /// <summary>
-    /// Resets paging and starts the loader for the chosen mode. The mode is recorded only after the
-    /// loader has been started.
+    /// Resets paging, shows the bottom strip that the match-wins loaders hide, and starts the loader
+    /// for the chosen mode. The mode is recorded only after the loader has been started.
     /// </summary>
     void OnToggleSelectRankMode(int index)
     {
         page = 1;
+        bottom.gameObject.SetActive(true);
         if (index == 0)
         {
             Debug.Log("过关模式。。。");

@@ -151,6 +151,9 @@ public class OnlineListTests
             player.Do("click " + Rank + "/btn_bottom_mineRank", "wait 1");
             Assert.Equal(new[] { "第11名 玩家10012", "第12名 " + Me + " own" }, Rows(player));
         }
+        // The strip that the match wins hid is back on the other tabs.
+        player.Do("click " + Rank + "/toggleRootRank/Toggle_Level", "wait 1");
+        Assert.DoesNotContain("not active", player.Show(Rank + "/bottom"));
     }
 
     [Fact]
