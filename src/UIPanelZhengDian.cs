@@ -29,7 +29,7 @@ public class UIPanelZhengDian : UIPanel
 
     /// <summary>
     /// Pages count from 1. RefreshList resets to 1, and NextList adds one while building its
-    /// request.
+    /// request and takes it back when the request fails.
     /// </summary>
     private int page = 1;
 
@@ -177,13 +177,15 @@ public class UIPanelZhengDian : UIPanel
             bottom.SetSiblingIndex(10000);
         }, delegate (string s)
         {
+            page--;
             UIDialog.Instance.ShowDialog(s);
         }, delegate
         {
             MessageData messageData = new MessageData();
             messageData.AddInt(PlayerData.GetUserInfo().uid);
             messageData.AddInt(leveltype);
-            // The page number advances when the body is built, before any reply arrives.
+            // The page number advances when the body is built, before any reply arrives; a failed
+            // request steps it back, so the next pull asks for the same page.
             messageData.AddInt(++page);
             return messageData;
         });
