@@ -179,14 +179,15 @@ public class SDKManager : MonoBehaviour
         {
             for (int j = 0; j < textureQrCode.height; j++)
             {
-                // Copies the image into the top-right corner, flipped on both axes; at i = 0 the x
-                // coordinate equals the width, one past the last pixel.
-                texture.SetPixel(texture.width - i, texture.height - j, textureQrCode.GetPixel(i, j));
+                // Copies the image into the top-right corner, flipped on both axes; i = 0 goes to
+                // the last column, x = width - 1.
+                texture.SetPixel(texture.width - 1 - i, texture.height - 1 - j, textureQrCode.GetPixel(i, j));
             }
         }
         texture.Apply();
 
         byte[] bvytes = texture.EncodeToPNG();
+        Destroy(texture);
 
         FileIO fileIO = new FileIO(AssetPath.filepath);
 

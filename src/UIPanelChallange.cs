@@ -33,6 +33,7 @@ public class UIPanelChallange : UIPanel
             MessageData md = MessageData.CreateMessage(bytes);
             PlayerData.UnlockYin(md.GetInt());
             PlayerData.UnlockGuo(md.GetInt());
+            UpDateProgress();
         }, delegate (string error) {
 
         }, delegate {

@@ -36,7 +36,7 @@ public class UIPanelRankReward : MonoBehaviour, IUIPanelListener
             }
 
         }, (err) => {
-
+            UIDialog.Instance.TipsWarning();
         }, () => PlayerData.GetUserInfo().uid);
     }
 
