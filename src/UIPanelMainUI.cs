@@ -65,11 +65,9 @@ public class UIPanelMainUI : UIPanel
                     }
 
                     UIDialog.Instance.ShowDialog(ChartManager.Instance.GetTextByID("10081"));
-                    UIPanelChangeAvatar change = HWindowManager.Instance.GetWindow("Canvas_Main_New").GetChildPanel("UIPanel_ChangeAvatar") as UIPanelChangeAvatar;
-                    // The avatar is taken from the change-avatar panel's current selection, so it
-                    // is saved together with the name.
-                    PlayerData.GetUserInfo().avatar = "" + change.currentSelectIndex;
-                    (windowParent.GetChildPanel("Panel_Main") as UIPanelMainUI).imgUserAvatar.sprite = Resources.Load<Sprite>("Texture/Avatar/" + change.currentSelectIndex);
+                    // The avatar sent is the user's avatar, which a pick on the change-avatar panel
+                    // sets, so it is saved and shown together with the name.
+                    (windowParent.GetChildPanel("Panel_Main") as UIPanelMainUI).imgUserAvatar.sprite = Resources.Load<Sprite>("Texture/Avatar/" + PlayerData.GetUserInfo().avatar);
                     PlayerData.GetUserInfo().nikename = inputChangeName.text;
                     textUsername.text = inputChangeName.text;
 
@@ -155,7 +153,7 @@ public class UIPanelMainUI : UIPanel
                     textGoldCount.text = (int.Parse(textGoldCount.text) + num) + "";
                 }
             },
-            (string e) => { },
+            (string e) => { UIDialog.Instance.TipsWarning(); },
             () =>
             {
                 MessageData message = new MessageData();
@@ -198,11 +196,10 @@ public class UIPanelMainUI : UIPanel
             (string e) => { },
             () =>
             {
-                // This request sends the uid twice, while GetAdReward sends the uid and the device
-                // id.
+                // Same body as GetAdReward: the uid and the device id.
                 MessageData message = new MessageData();
                 message.AddInt(PlayerData.userinfo.uid);
-                message.AddInt(PlayerData.GetUserInfo().uid);
+                message.AddString(SystemInfo.deviceUniqueIdentifier);
                 return message;
             }
         );
