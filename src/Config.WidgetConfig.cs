@@ -140,14 +140,11 @@ public class SDKManager : MonoBehaviour
         YZADHandler.CloseBanner();
     }
 
-    /// <summary>
-    /// The last assignment overwrites the show-success callback with onReward.
-    /// </summary>
     public void ShowVideo(Action<string, string> onShowSucess, Action<string, string, string> onShowFailed, Action<string, string> onReward)
     {
         Together.TGSDK.AdShowSuccessCallback = onShowSucess;
         Together.TGSDK.AdShowFailedCallback = onShowFailed;
-        Together.TGSDK.AdShowSuccessCallback = onReward;
+        Together.TGSDK.AdRewardSuccessCallback = onReward;
 
         YZADHandler.SetVideoEvent(()=> { }, (e) =>
         {

@@ -8,6 +8,7 @@ namespace Together
     {
         public static Action<string, string> AdShowSuccessCallback;
         public static Action<string, string, string> AdShowFailedCallback;
+        public static Action<string, string> AdRewardSuccessCallback;
     }
 }
 
