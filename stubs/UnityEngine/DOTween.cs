@@ -67,7 +67,7 @@ namespace DG.Tweening
             TweenEngine.Add(new ScaleTweener(target, new Vector3(endValue, endValue, endValue), duration));
 
         // Killed tweens stop where they are, without OnComplete.
-        public static int DOKill(this Component target, bool complete = false) => TweenEngine.Kill(target.transform);
+        public static int DOKill(this Component target) => TweenEngine.Kill(target.transform);
     }
 
     public static class TweenSettingsExtensions
