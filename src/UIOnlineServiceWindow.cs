@@ -68,13 +68,14 @@ public  class UIOnlineServiceWindow : HWindowBase
     {
     }
     /// <summary>
-    /// Any debug callback from matchmaking aborts the search, closes the window and shows an error
-    /// dialog.
+    /// Any debug callback from matchmaking aborts the search, closes the window, drops the connection
+    /// and shows an error dialog.
     /// </summary>
     public  void HandleMatchhDebug(ExitGames.Client.Photon.DebugLevel level, string message)
     {
         StopAllCoroutines();
         Shut();
+        newNetService.Disconnect();
         UIDialog.Instance.ShowDialog(GameUtils.TransText("10094"), GameUtils.TransText("10113"),delegate { }, null);
 
     }

@@ -193,7 +193,7 @@ public class UIPanelMainUI : UIPanel
                     UIDialog.Instance.ShowDialog(ChartManager.Instance.GetTextByID("15001"));
                 }
             },
-            (string e) => { },
+            (string e) => { UIDialog.Instance.TipsWarning(); },
             () =>
             {
                 // Same body as GetAdReward: the uid and the device id.
