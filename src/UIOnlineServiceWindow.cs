@@ -74,8 +74,7 @@ public  class UIOnlineServiceWindow : HWindowBase
     public  void HandleMatchhDebug(ExitGames.Client.Photon.DebugLevel level, string message)
     {
         StopAllCoroutines();
-        Shut();
-        newNetService.Disconnect();
+        CloseWindow();
         UIDialog.Instance.ShowDialog(GameUtils.TransText("10094"), GameUtils.TransText("10113"),delegate { }, null);
 
     }
