@@ -58,7 +58,7 @@ public class TheNewNetService : MonoBehaviour, IUIKeyBoardEventListner, IBerryPe
     string otherName;
 
     /// <summary>
-    /// Both sides build the board from this seed. In a server match it comes from opcode 3. In a
+    /// Both sides build the board from this seed. In a server match it comes from StartGame. In a
     /// simulated match it is drawn locally.
     /// </summary>
     int mapseed = 0;
@@ -114,8 +114,8 @@ public class TheNewNetService : MonoBehaviour, IUIKeyBoardEventListner, IBerryPe
         SetPreparePanel(playerInfos);
         // The opponent is the entry whose playerID differs from the own uid. If there is no such
         // entry, Find returns null and this line throws.
-        otherHead = playerInfos.Find((v1) => { return !(v1.playerID == PlayerData.userinfo.uid); }).playerAvatar;
-        otherName = playerInfos.Find((v1) => { return !(v1.playerID == PlayerData.userinfo.uid); }).playerName;
+        otherHead = playerInfos.Find((v1) => { return v1.playerID != PlayerData.userinfo.uid; }).playerAvatar;
+        otherName = playerInfos.Find((v1) => { return v1.playerID != PlayerData.userinfo.uid; }).playerName;
 
         // Progress is input count minus errorNums, so wrong entries do not count. Example: 40
         // blanks, 25 inputs and 3 errors give 22/40 and a slider value of 0.55.
@@ -129,23 +129,23 @@ public class TheNewNetService : MonoBehaviour, IUIKeyBoardEventListner, IBerryPe
 
             Debug.LogError(inputNum * 1f / blankNum);
             // Timers are stopped before the finish message so nothing ticks after the result.
-            // Opcode 7 tells the server this side finished, and the opponent handles it as a loss.
+            // PlayerWin tells the server this side finished, and the opponent handles it as a loss.
             if (selfprogress >= blankNum)
             {
                 base.StopAllCoroutines();
 
                 MessageData md = new MessageData();
 
-                md.SetOperationCode(7);
+                md.SetOperationCode(OperationCode.PlayerWin);
                 SendMessageData(md);
 
                 Finish(0);
             }
             else
             {
-                // The opponent receives this opcode 5 as a progress update.
+                // The opponent receives this aysnProgress as a progress update.
                 MessageData md = new MessageData();
-                md.SetOperationCode(5);
+                md.SetOperationCode(OperationCode.aysnProgress);
                 md.AddInt(selfprogress);
                 SendMessageData(md);
             }
@@ -349,13 +349,13 @@ public class TheNewNetService : MonoBehaviour, IUIKeyBoardEventListner, IBerryPe
     #endregion
 
     /// <summary>
-    /// Asks the server for a match with opcode 2 and the own info. The handler below starts a real
-    /// match on opcode 3 or a simulated one on opcode 11.
+    /// Asks the server for a match with SearchPalyer and the own info. The handler below starts a
+    /// real match on StartGame or a simulated one on MachineMode.
     /// </summary>
     public void SearchRoom()
     {
         MessageData md = new MessageData();
-        md.SetOperationCode(2);
+        md.SetOperationCode(OperationCode.SearchPalyer);
         PlayerInfo info = new PlayerInfo(PlayerData.userinfo.uid, PlayerData.userinfo.nikename, PlayerData.userinfo.avatar, score);
         md.AddObject(info);
 
@@ -363,12 +363,12 @@ public class TheNewNetService : MonoBehaviour, IUIKeyBoardEventListner, IBerryPe
     }
 
     /// <summary>
-    /// On first connect, the nickname is sent with opcode 1.
+    /// On first connect, the nickname is sent with LoginServer.
     /// </summary>
     public void OnFristConnect(BerryClient client)
     {
         MessageData pd = new MessageData();
-        pd.SetOperationCode(1);
+        pd.SetOperationCode(OperationCode.LoginServer);
         pd.AddString(PlayerData.userinfo.nikename);
         client.SendMessage(pd);
     }
@@ -381,16 +381,16 @@ public class TheNewNetService : MonoBehaviour, IUIKeyBoardEventListner, IBerryPe
 
     public void OnReceiveHandler(MessageData messageData)
     {
-        // Opcodes: 3 match found, 11 simulated opponent, 5 opponent progress, 7 opponent finished,
-        // 8 opponent surrendered, 10 server time limit.
+        // StartGame: match found; MachineMode: simulated opponent; aysnProgress: opponent progress;
+        // PlayerWin: opponent finished; PlayerSurrender: opponent surrendered; CLOCKOVER: time limit.
         switch (messageData.GetOperationCode())
         {
-            case 4:
+            case OperationCode.StartTime:
                 {
                     Debug.Log(messageData.GetInt());
                     break;
                 }
-            case 3:
+            case OperationCode.StartGame:
                 {
                     Debug.LogError("开战！！！！！");
                     playerInfos.Clear();
@@ -402,12 +402,12 @@ public class TheNewNetService : MonoBehaviour, IUIKeyBoardEventListner, IBerryPe
                     StartReally();
                     break;
                 }
-            case 11:
+            case OperationCode.MachineMode:
                 {
                     StartMacmine();
                     break;
                 }
-            case 5:
+            case OperationCode.aysnProgress:
                 {
                     int progress = messageData.GetInt();
                     otherprogress = progress;
@@ -416,22 +416,22 @@ public class TheNewNetService : MonoBehaviour, IUIKeyBoardEventListner, IBerryPe
 
                     break;
                 }
-            case 7:
+            case OperationCode.PlayerWin:
                 {
                     Debug.LogError("失败！");
-                    // The opponent filled every blank; its last input came as this op 7, not as op 5.
+                    // The opponent filled every blank; its last input came as this PlayerWin, not as aysnProgress.
                     otherprogress = GameController.Instance.GetBlankCount();
                     Finish(1);
                     break;
                 }
-            case 6:
+            case OperationCode.OutherOffLine:
                 {
 
                     break;
                 }
-            case 8:
+            case OperationCode.PlayerSurrender:
                 {
-                    // Opcode 8 means the opponent surrendered, so this side wins.
+                    // PlayerSurrender means the opponent surrendered, so this side wins.
                     Finish(0);
                     UIDialog.Instance.ShowDialog(GameUtils.TransText("10115"), GameUtils.TransText("10116"), () =>
                     {
@@ -439,7 +439,7 @@ public class TheNewNetService : MonoBehaviour, IUIKeyBoardEventListner, IBerryPe
                     }, null);
                     break;
                 }
-            case 10:
+            case OperationCode.CLOCKOVER:
                 {
                     Debug.Log("时间到！");
                     base.StopAllCoroutines();
@@ -484,7 +484,7 @@ public class TheNewNetService : MonoBehaviour, IUIKeyBoardEventListner, IBerryPe
         if (!isMachine)
         {
             MessageData res = new MessageData();
-            res.SetOperationCode(8);
+            res.SetOperationCode(OperationCode.PlayerSurrender);
             SendMessageData(res);
         }
         Finish(1);
