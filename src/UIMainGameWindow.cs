@@ -29,7 +29,7 @@ public  class UIMainGameWindow : HWindowBase
         base.OnCreate();
         // Screens taller than twice their width get a taller top bar, and the center area is
         // pushed down by the same extra height.
-        if((float)Screen.height / (float)Screen.width > 2)
+        if((float)Screen.height / Screen.width > 2)
         {
             rectTop.anchoredPosition = new Vector2(0, -133);
             rectTop.sizeDelta = new Vector2(rectTop.sizeDelta.x, 266);

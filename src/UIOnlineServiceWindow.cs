@@ -48,7 +48,7 @@ public  class UIOnlineServiceWindow : HWindowBase
 
         base.OnCreate();
         // Tall screens (height over twice width) move the top bar lower.
-        if ((float)Screen.height / (float)Screen.width > 2)
+        if ((float)Screen.height / Screen.width > 2)
         {
             
             top.anchoredPosition = new Vector2(0, -270);
@@ -265,7 +265,7 @@ public  class UIOnlineServiceWindow : HWindowBase
             // slider moves in whole-cell steps: 0.37 of 40 blanks gives 14/40 and a value of 0.35.
             case OperationCode.MachineMode://
                 float pro_machine = messageData.GetFloat();//获取进度
-                float result = ((float)(int)(pro_machine * GameController.Instance.GetBlankCount())) / (float)GameController.Instance.GetBlankCount();
+                float result = (int)(pro_machine * GameController.Instance.GetBlankCount()) / (float)GameController.Instance.GetBlankCount();
                 gameWindow.slider_net.text_outherProgress.text = (int)(pro_machine * GameController.Instance.GetBlankCount()) + "/" + GameController.Instance.GetBlankCount();
                 Debug.Log("机器人的进度："+ result + "--" + pro_machine + "---" + pro_machine * GameController.Instance.GetBlankCount() + "--" + GameController.Instance.GetBlankCount());
                 gameWindow.slider_ouhter.value = result;

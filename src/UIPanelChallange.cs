@@ -15,7 +15,7 @@ public class UIPanelChallange : UIPanel
     {
         base.OnCreate();
         // Tall screens (height over twice width) get a taller top area and a shifted center area.
-        if ((float)Screen.height / (float)Screen.width > 2)
+        if ((float)Screen.height / Screen.width > 2)
         {
             top.anchoredPosition = new Vector2(0, -260);
             top.sizeDelta = new Vector2(top.sizeDelta.x, 531.5f);

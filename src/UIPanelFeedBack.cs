@@ -22,7 +22,7 @@ public class UIPanelFeedBack : UIPanel
 
         // Layout for screens taller than 2:1. For example, 2340x1080 gives about 2.17, so the top
         // and centre are moved.
-        if ((float)Screen.height / (float)Screen.width > 2)
+        if ((float)Screen.height / Screen.width > 2)
         {
             top.anchoredPosition = new Vector2(0, -250);
             top.sizeDelta = new Vector2(top.sizeDelta.x, 281);

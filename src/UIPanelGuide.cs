@@ -13,7 +13,7 @@ public class UIPanelGuide : HWindowBase
     private void Start()
     {
         OnCreate();
-        if ((float)Screen.height / (float)Screen.width > 2)
+        if ((float)Screen.height / Screen.width > 2)
         {
             top.anchoredPosition = new Vector2(0, -148);
             top.sizeDelta = new Vector2(top.sizeDelta.x, 296);

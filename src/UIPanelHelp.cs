@@ -26,7 +26,7 @@ public class UIPanelHelp : UIPanel
 
         // This applies to screens taller than 2:1. A height sizeDelta of -300 makes the centre 300
         // units shorter than its anchors.
-        if ((float)Screen.height / (float)Screen.width > 2)
+        if ((float)Screen.height / Screen.width > 2)
         {
             top.anchoredPosition = new Vector2(0, -140);
             top.sizeDelta = new Vector2(top.sizeDelta.x, 281);

@@ -43,7 +43,7 @@ public class UIPanelSearch : UIPanel
         // This applies only to screens taller than twice their width. For example, 2340x1080 gives
         // 2.17 and gets the lower, 281-high top bar; 1920x1080 gives 1.78 and keeps the prefab
         // layout.
-        if ((float)Screen.height / (float)Screen.width > 2f)
+        if ((float)Screen.height / Screen.width > 2f)
         {
             top.anchoredPosition = new Vector2(0f, -140f);
             top.sizeDelta = new Vector2(top.sizeDelta.x, 281f);

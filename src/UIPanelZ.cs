@@ -17,7 +17,7 @@ public class UIPanelZ : UIPanel
         base.OnCreate();
         // Same tall-screen rule as the other panels: height over twice the width moves the top bar
         // down to -230 and the center to the origin.
-        if ((float)Screen.height / (float)Screen.width > 2f)
+        if ((float)Screen.height / Screen.width > 2f)
         {
             top.anchoredPosition = new Vector2(0f, -230f);
             center.anchoredPosition = new Vector2(0f, 0f);

@@ -47,7 +47,7 @@ public class UIPanelZhengDian : UIPanel
     {
         base.OnCreate();
         // Tall screens get a taller top area and 120 extra padding above the first row.
-        if ((float)Screen.height / (float)Screen.width > 2f)
+        if ((float)Screen.height / Screen.width > 2f)
         {
             top.anchoredPosition = new Vector2(0f, -270f);
             top.sizeDelta = new Vector2(top.sizeDelta.x, 475f);
