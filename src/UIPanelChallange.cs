@@ -112,15 +112,15 @@ public class UIPanelChallange : UIPanel
             BerryNetObj.Instance.HttpPostBytes(HttpUrls.GetURL(HttpUrls.openNextLevelios), delegate (byte[] bytes) {
                 UIDialog.Instance.ShowLoadingTips("loading...", false);
                 // -1 means not enough gold; any other value is the new gold balance.
-                int md = MessageData.CreateMessage(bytes).GetInt();
-                if(md == -1)
+                int gold = MessageData.CreateMessage(bytes).GetInt();
+                if(gold == -1)
                 {
                     UIDialog.Instance.ShowDialog("金币不足！");
                 }
                 else
                 {
                     UIDialog.Instance.ShowDialog("解锁成功！");
-                    PlayerData.GetUserInfo().glod = md;
+                    PlayerData.GetUserInfo().glod = gold;
                     if (type == "yin")
                     {
                         // -1 is passed to UnlockYin/UnlockGuo here, while the display refresh

@@ -55,20 +55,20 @@ public class UIPanelSearch : UIPanel
                 Debug.Log("过关模式...");
                 // HasLevel is called before the empty check. An empty entry or a result of -1
                 // shows one dialog, 1 shows another, and any other value starts the level.
-                int num = GameMain.Instance.HasLevel(GameMain.Instance.modeInfo[currentLevelSelect], input_sort.text);
-                if (input_sort.text == string.Empty || num == -1)
+                int levelState = GameMain.Instance.HasLevel(GameMain.Instance.modeInfo[currentLevelSelect], input_sort.text);
+                if (input_sort.text == string.Empty || levelState == -1)
                 {
                     UIDialog.Instance.ShowDialog(GameUtils.TransText("10132"));
                     Debug.Log(GameUtils.TransText("10132"));
                 }
-                else if (num == 1)
+                else if (levelState == 1)
                 {
                     UIDialog.Instance.ShowDialog(GameUtils.TransText("10133"));
                     Debug.Log(GameUtils.TransText("10133"));
                 }
                 else
                 {
-                    Debug.Log(num + "进入");
+                    Debug.Log(levelState + "进入");
                     Shut();
                     HWindowManager.Instance.GetWindow("Canvas_Main_Game").Display();
                     GameMain.Instance.SetGameMode(GameMain.Instance.modeInfo[currentLevelSelect], -1);
@@ -86,9 +86,9 @@ public class UIPanelSearch : UIPanel
                     MessageData messageData = MessageData.CreateMessage(b);
                     // The first int in the reply is the level code to play; -1 means nothing was
                     // found.
-                    int @int = messageData.GetInt();
-                    Debug.Log("-------------" + @int);
-                    if (@int == -1)
+                    int levelCode = messageData.GetInt();
+                    Debug.Log("-------------" + levelCode);
+                    if (levelCode == -1)
                     {
                         UIDialog.Instance.ShowDialog(GameUtils.TransText("10132"));
                     }
@@ -99,8 +99,8 @@ public class UIPanelSearch : UIPanel
                         GameMain.Instance.SetGameMode(currentLevelSelect + string.Empty, -1);
                         // The board is built on the client from the returned code and the selected
                         // level index.
-                        string mapContent = GameCore.Instance.CreateRandomMap(@int, currentLevelSelect);
-                        GameMain.Instance.StartGame(0, false, mapContent, @int);
+                        string mapContent = GameCore.Instance.CreateRandomMap(levelCode, currentLevelSelect);
+                        GameMain.Instance.StartGame(0, false, mapContent, levelCode);
                     }
                 }, delegate
                 {
@@ -127,10 +127,10 @@ public class UIPanelSearch : UIPanel
         switch (index)
         {
             case 0:
-                tipsText.SetActive(value: false);
+                tipsText.SetActive(false);
                 break;
             case 1:
-                tipsText.SetActive(value: true);
+                tipsText.SetActive(true);
                 break;
         }
         currentModeSelect = index;

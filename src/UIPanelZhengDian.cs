@@ -126,8 +126,8 @@ public class UIPanelZhengDian : UIPanel
             MessageData.CreateMessage(b).Pakcet2Object(list);
             for (int i = 0; i < list.Count; i++)
             {
-                UIZhengdianItem component = listview.AddItem(-1, false).GetComponent<UIZhengdianItem>();
-                component.SetInfo(list[i], leveltype);
+                UIZhengdianItem item = listview.AddItem(-1, false).GetComponent<UIZhengdianItem>();
+                item.SetInfo(list[i], leveltype);
                 listview.AlignVertical(-1);
             }
             // One more alignment step for the footer's height, so the load-more footer fits below
@@ -167,11 +167,11 @@ public class UIPanelZhengDian : UIPanel
             MessageData.CreateMessage(b).Pakcet2Object(list);
             for (int i = 0; i < list.Count; i++)
             {
-                UIZhengdianItem component = listview.AddItem(-1, true).GetComponent<UIZhengdianItem>();
+                UIZhengdianItem item = listview.AddItem(-1, true).GetComponent<UIZhengdianItem>();
                 // Each appended row is aligned on the next frame, once the layout has given it a
                 // height.
-                AlignHeight(component.GetComponent<RectTransform>());
-                component.SetInfo(list[i], leveltype);
+                AlignHeight(item.GetComponent<RectTransform>());
+                item.SetInfo(list[i], leveltype);
             }
             listview.scrollRect.velocity = Vector2.zero;
             bottom.SetSiblingIndex(10000);
@@ -211,16 +211,16 @@ public class UIPanelZhengDian : UIPanel
 
     public void OnScrollDragEnd(float x, float y)
     {
-        // num is how far the content moved down. For example, a start of 0 and an end of -350
+        // pullDistance is how far the content moved down. For example, a start of 0 and an end of -350
         // gives 350, which is a pull past the top. Each direction also needs the normalized
         // position to be outside 0..1.
-        float num = defaultContentY - listview.contentRect.anchoredPosition.y;
-        if (num > 300f && y > 1f)
+        float pullDistance = defaultContentY - listview.contentRect.anchoredPosition.y;
+        if (pullDistance > 300f && y > 1f)
         {
             Debug.LogError("上拉刷新");
             RefreshList();
         }
-        if (num < -300f && y < 0f)
+        if (pullDistance < -300f && y < 0f)
         {
             Debug.LogError("下拉加载");
             NextList();
@@ -231,8 +231,8 @@ public class UIPanelZhengDian : UIPanel
     {
         // Uses the same 300-unit threshold as OnScrollDragEnd, so the tip text matches what
         // releasing the drag will do.
-        float num = defaultContentY - listview.contentRect.anchoredPosition.y;
-        if (num > 300f)
+        float pullDistance = defaultContentY - listview.contentRect.anchoredPosition.y;
+        if (pullDistance > 300f)
         {
             text_refreshTips.text = GameUtils.TransText("10089");
         }
@@ -240,7 +240,7 @@ public class UIPanelZhengDian : UIPanel
         {
             text_refreshTips.text = GameUtils.TransText("10090");
         }
-        if (num < -300f)
+        if (pullDistance < -300f)
         {
             bottom.GetComponentInChildren<Text>().text = GameUtils.TransText("10091");
         }
@@ -258,8 +258,8 @@ public class UIPanelZhengDian : UIPanel
         {
             topimg.gameObject.SetActive(true);
         }
-        // The image follows the pull: num 100 places it 100 units below its rest position.
-        topimg.anchoredPosition = new Vector2(topimg.anchoredPosition.x, topDefault - num);
+        // The image follows the pull: a pullDistance of 100 places it 100 units below its rest position.
+        topimg.anchoredPosition = new Vector2(topimg.anchoredPosition.x, topDefault - pullDistance);
     }
 
     public void OnScrollDrag(float x, float y)

@@ -33,10 +33,10 @@ public class UIPanelwwcdyx : UIPanel
                 // Only games whose gameMode string is shorter than two characters are listed here.
                 if (dontCompletes[i].gameMode.Length < 2)
                 {
-                    UIDontListItem component = listView.AddItem(-1, false).GetComponent<UIDontListItem>();
-                    component.SetEvent(OnSelect);
-                    component.InitItem(dontCompletes[i]);
-                    component.SetDeleteEvent(OnDelete);
+                    UIDontListItem item = listView.AddItem(-1, false).GetComponent<UIDontListItem>();
+                    item.SetEvent(OnSelect);
+                    item.InitItem(dontCompletes[i]);
+                    item.SetDeleteEvent(OnDelete);
                 }
             }
         }

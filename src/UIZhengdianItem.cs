@@ -46,7 +46,7 @@ public class UIZhengdianItem : MonoBehaviour
         txt_challangeNums.text = il2.intlevel.usernum + " " + GameUtils.TransText("10111");
         txt_FinishNums.text = GameUtils.TransText("10049") + il2.intlevel.ptime;
         // A state of "0" shows a fixed text; any other state is appended to a prefix text.
-        txt_isComplete.text = ((!(il2.state == "0")) ? (GameUtils.TransText("10034") + il2.state) : GameUtils.TransText("10011"));
+        txt_isComplete.text = il2.state != "0" ? GameUtils.TransText("10034") + il2.state : GameUtils.TransText("10011");
         // Every slot is reset to the placeholder first, so slots not filled below show no old
         // data.
         Clear();
@@ -55,34 +55,34 @@ public class UIZhengdianItem : MonoBehaviour
         // "15.".
         for (int i = 0; i < il2.list.Count; i++)
         {
-            ranks[i].SetActive(value: true);
+            ranks[i].SetActive(true);
             if (i > 3)
             {
                 break;
             }
             if (i == 3)
             {
-                ranks[3].SetActive(value: true);
+                ranks[3].SetActive(true);
                 ranks[3].transform.Find("Text_Name").GetComponent<Text>().text = (il2.list[i].index + 1) + ".               " + GameUtils.TransText("10112");
-                Transform transform = bgTrans.Find("Image (2)");
-                transform.GetComponent<RectTransform>().sizeDelta = new Vector2(1823.8f, 943.12f);
-                transform.localPosition = new Vector3(0f, -634.84f, 0f);
-                Transform transform2 = bgTrans.Find("Image (3)");
-                transform2.GetComponent<RectTransform>().sizeDelta = new Vector2(1860f, 1007.5f);
-                transform2.localPosition = new Vector3(0f, -630.934f, 0f);
+                Transform image2 = bgTrans.Find("Image (2)");
+                image2.GetComponent<RectTransform>().sizeDelta = new Vector2(1823.8f, 943.12f);
+                image2.localPosition = new Vector3(0f, -634.84f, 0f);
+                Transform image3 = bgTrans.Find("Image (3)");
+                image3.GetComponent<RectTransform>().sizeDelta = new Vector2(1860f, 1007.5f);
+                image3.localPosition = new Vector3(0f, -630.934f, 0f);
             }
             else
             {
                 // Every top-three pass hides slot 3 and sets the short background. Entry 3 comes
                 // later, so when present it wins with the 943.12-high background.
-                ranks[3].SetActive(value: false);
+                ranks[3].SetActive(false);
                 ranks[i].transform.Find("Img_Bg").GetComponent<Image>().color = myColorArr[0];
-                Transform transform3 = bgTrans.Find("Image (2)");
-                transform3.GetComponent<RectTransform>().sizeDelta = new Vector2(1823.8f, 738.6f);
-                transform3.localPosition = new Vector3(0f, -511.05f, 0f);
-                Transform transform4 = bgTrans.Find("Image (3)");
-                transform4.GetComponent<RectTransform>().sizeDelta = new Vector2(1860f, 771.6f);
-                transform4.localPosition = new Vector3(0f, -513f, 0f);
+                Transform image2 = bgTrans.Find("Image (2)");
+                image2.GetComponent<RectTransform>().sizeDelta = new Vector2(1823.8f, 738.6f);
+                image2.localPosition = new Vector3(0f, -511.05f, 0f);
+                Transform image3 = bgTrans.Find("Image (3)");
+                image3.GetComponent<RectTransform>().sizeDelta = new Vector2(1860f, 771.6f);
+                image3.localPosition = new Vector3(0f, -513f, 0f);
                 // The current player's entry shows a fixed label and the second color.
                 if (il2.list[i].uid == PlayerData.userinfo.uid)
                 {
@@ -119,21 +119,21 @@ public class UIZhengdianItem : MonoBehaviour
     private void DelayMethod()
     {
         Debug.Log("0.5s啦，开始计算等待。。>>>>>>>>>" + type);
-        string text = string.Empty;
+        string map = string.Empty;
         Debug.Log(type);
         // Types 0 and 1 use CreateRandomMap with the type. Higher types use CreateRandomSudu with
         // type+1, so type 2 passes 3.
         if (type <= 1)
         {
-            text = GameCore.Instance.CreateRandomMap(il2.intlevel.levelCode, type);
+            map = GameCore.Instance.CreateRandomMap(il2.intlevel.levelCode, type);
         }
         else
         {
-            text = GameUtils.CreateRandomSudu(il2.intlevel.levelCode, type + 1);
+            map = GameUtils.CreateRandomSudu(il2.intlevel.levelCode, type + 1);
         }
-        Debug.Log(text);
+        Debug.Log(map);
         GameMain.Instance.SetGameMode(type + string.Empty, -1);
-        GameMain.Instance.StartGame(0, false, text, il2.intlevel.levelCode);
+        GameMain.Instance.StartGame(0, false, map, il2.intlevel.levelCode);
         // The challenge is stored only after StartGame has been called with its level code.
         PlayerData.intlevel = il2.intlevel;
         HWindowManager.Instance.GetWindow("Canvas_Main").GetChildPanel("Panel_zhngdianlist").Shut();
