@@ -445,9 +445,7 @@ public class GameMain : MonoBehaviour
     {
         // Returns the solution character at index; index is a flat cell position in the result
         // string.
-        string str = string.Empty + currentLevels[currentLevel].result.ToCharArray()[index];
-
-        return str;
+        return string.Empty + currentLevels[currentLevel].result.ToCharArray()[index];
     }
 
     /// <summary>

@@ -57,8 +57,7 @@ public class PlayerData
     public static string GetRegistrationId()
     {
         // Always returns an empty string.
-        string data = string.Empty;
-        return data;
+        return string.Empty;
     }
 
     public static void SetUserInfo(UserInfo user)
@@ -142,8 +141,7 @@ public class PlayerData
     /// <param name="e"></param>
     public static DontComplete GetDontCompleteLevel(string gameMode, string levelNum)
     {
-        DontComplete m = gameConfig.dontCompletes.Find(v1 => v1.gameMode == gameMode && v1.levelInfo.levelNum == levelNum);
-        return m;
+        return gameConfig.dontCompletes.Find(v1 => v1.gameMode == gameMode && v1.levelInfo.levelNum == levelNum);
     }
 
     /// <summary>

@@ -59,7 +59,6 @@ public class ZRandom
     /// <returns></returns>
     public static int GetRandom(int _Min, int _Max)
     {
-        int _temp = Random.Next(_Min, _Max);
-        return _temp;
+        return Random.Next(_Min, _Max);
     }
 }
